@@ -1,0 +1,84 @@
+using System.Collections.Concurrent;
+
+namespace ZenleZo.Model
+{
+    /// <summary>
+    /// Process-wide registry keyed by hardware_id; the static concurrent map lets scan and message
+    /// threads share it.
+    /// </summary>
+    public class DeviceHelper
+    {
+        private static ConcurrentDictionary<string, BeToPhysicalDevice> DeviceVms = new ConcurrentDictionary<string, BeToPhysicalDevice>();
+
+        public static bool HasDevice(string deviceId)
+        {
+            if (DeviceVms.ContainsKey(deviceId))
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Returns false when the id is already present; the check and the add are two steps, so a
+        /// racing caller can still lose the TryAdd silently.
+        /// </summary>
+        public static bool AddDevice(BeToPhysicalDevice dev)
+        {
+            if (DeviceVms.ContainsKey(dev.hardware_id))
+            {
+                return false;
+            }
+
+            DeviceVms.TryAdd(dev.hardware_id, dev);
+            return true;
+        }
+
+        public static BeToPhysicalDevice AddOrUpdateDevice(BeToPhysicalDevice dev)
+        {
+            // The update delegate returns the stored value, so an existing entry is kept and the
+            // incoming object is discarded; the return value is whichever instance is now stored.
+            var vm =  DeviceVms.AddOrUpdate(dev.hardware_id, dev, (key, value) => value);
+            return vm;
+        }
+
+        public static BeToPhysicalDevice Update(BeToPhysicalDevice dev)
+        {
+            var vm =  DeviceVms.AddOrUpdate(dev.hardware_id, dev, (key, value) => value);
+            return vm;
+        }
+
+        /// <summary>
+        /// Only room_name is applied; other keys are ignored, as are messages for unknown devices.
+        /// </summary>
+        public static void UpdateProp(DevicePropChangedMsg msg)
+        {
+            if (DeviceVms.ContainsKey(msg.physical_device_id))
+            {
+                if (msg.props.ContainsKey("room_name"))
+                {
+                    DeviceVms[msg.physical_device_id].room_name = msg.props["room_name"].ToString();
+                }
+            }
+        }
+
+        public static void RemoveDevice(string key)
+        {
+            if (DeviceVms.ContainsKey(key))
+            {
+                BeToPhysicalDevice dev;
+                DeviceVms.TryRemove(key, out dev);
+            }
+        }
+
+        /// <summary>
+        /// Throws KeyNotFoundException for an unknown key; call HasDevice first.
+        /// </summary>
+        public static BeToPhysicalDevice GetDevice(string key)
+        {
+            return DeviceVms[key];
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows;
+using System.Windows.Controls;
+using static BeToScreen.MainWindow;
+
+namespace BeToScreen
+{
+    public partial class ConfirmStopScreenCast : Window
+    {
+    }
+}
