@@ -1,7 +1,7 @@
 using System;
 using System.Configuration;
 using System.Windows;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using Prism.Ioc;
 using Prism.Unity;
 using QuickCastUI.Models;
@@ -65,6 +65,7 @@ namespace QuickCastUI
             base.OnStartup(e);
 
             TaskbarIcon _taskbarIcon = (TaskbarIcon)FindResource("Taskbar");
+            _taskbarIcon.ForceCreate(false);
 
 
             LogHelper.Info("程序启动");
@@ -75,6 +76,7 @@ namespace QuickCastUI
 
             this.Dispatcher.BeginInvoke((Action)(() =>
             {
+                PrismHelper.Container.Resolve<Prism.Events.IEventAggregator>().GetEvent<local_physical_device_info>().Publish(ZenleZo.Services.LocalDevice);
                 string hardware_id = ZenleZo.Services.LocalDevice.hardware_id;
                 ScreenHelper.Instance.Init(hardware_id);
             }));
@@ -86,6 +88,7 @@ namespace QuickCastUI
             {
                 ZenleZo.Services.Instance.Uninit();
                 ScreenHelper.Instance.UnInit();
+                FileTransferHelper.Instance.SdkUnInit();
             }
             catch (Exception)
             {

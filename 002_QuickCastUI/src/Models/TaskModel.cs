@@ -211,6 +211,11 @@ namespace QuickCastUI.Models
                     break;
 
                 case TaskState.TransferCancel:
+                    TaskStateMsg = "传输被取消";
+                    TaskStateVisibility = Visibility.Visible;
+                    ProgressBarVisibility = Visibility.Collapsed;
+                    TransferRateVisibility = Visibility.Collapsed;
+                    Progress = 100;
                     break;
 
                 //发送完成
@@ -232,9 +237,19 @@ namespace QuickCastUI.Models
                     break;
 
                 case TaskState.Oversized:
+                    TaskStateMsg = "文件过大，对方拒绝接收";
+                    TaskStateVisibility = Visibility.Visible;
+                    ProgressBarVisibility = Visibility.Collapsed;
+                    TransferRateVisibility = Visibility.Collapsed;
+                    Progress = 100;
                     break;
 
                 case TaskState.TransferNoFile:
+                    TaskStateMsg = "文件不存在";
+                    TaskStateVisibility = Visibility.Visible;
+                    ProgressBarVisibility = Visibility.Collapsed;
+                    TransferRateVisibility = Visibility.Collapsed;
+                    Progress = 100;
                     break;
 
                 //对方出错，任务终止
@@ -340,6 +355,7 @@ namespace QuickCastUI.Models
                 //文件大小读取异常
                 case ErrorCode.FileReadLengthAbnormal:
                     TaskStateMsg = "文件大小读取异常";
+                    TaskStateVisibility = Visibility.Visible;
                     break;
             }
         }

@@ -1,4 +1,3 @@
-using Hardcodet.Wpf.TaskbarNotification;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -26,7 +25,8 @@ using Windows.Devices.Radios;
 using ZenleZo;
 using ZenleZo.Model;
 using ZenleZo.Tools;
-using ZenleZo.Tools.Models.Definition;
+using static ZenleZo.Tools.Models.Definition;
+using static ZenleZo.Tools.Models.NonDefinition;
 using ZenleZo.Tools.Utils;
 using ZenleZo.Tools.Utils.WlanClient;
 using ZenleZo.Utils;
@@ -124,6 +124,8 @@ namespace QuickCastUI.ViewModels
         }
       }
     }
+
+    public string DeviceName => Device?.deviceName;
 
     private string mCastText = "一键投屏";
     public string castText
@@ -302,7 +304,7 @@ namespace QuickCastUI.ViewModels
         {
           // taskChanged is set only by a TaskStarted event, so this setter needs a task to have
           // started first.
-          SendCmdCastMode(taskChanged.actionId, CastModel.Window);
+          SendCmdCastMode(taskChanged.actionId, CastModel.CastWindow);
           SelectedListBoxItemImage = null;
         }
       }
@@ -331,7 +333,7 @@ namespace QuickCastUI.ViewModels
         SetProperty(ref isCheckCastSplitScreen, value);
         if (value)
         {
-          SendCmdCastMode(taskChanged.actionId, CastModel.Split);
+          SendCmdCastMode(taskChanged.actionId, CastModel.CastSplitScreen);
           SelectedListBoxItemImage = null;
         }
       }
@@ -449,7 +451,7 @@ namespace QuickCastUI.ViewModels
         // picker. Assigning null only clears the selection.
         if (selectedListBoxItemImage != null)
         {
-          SendCmdCastMode((long)selectedListBoxItemImage.TaskId, CastModel.FullScreen);
+          SendCmdCastMode((long)selectedListBoxItemImage.TaskId, CastModel.CastFullScreen);
           deviceCastModeDialog.Hide();
         }
       }
@@ -795,7 +797,7 @@ namespace QuickCastUI.ViewModels
 
     private void Instance_TaskErrored(object sender, TaskChanged e)
     {
-      string str = e.taskType == TASKTYPE.TYPE_CTRL ? "遥控任务" : "投屏任务";
+      string str = e.taskType == TASKTYPE.TASK_REMOTE_CONTROL ? "遥控任务" : "投屏任务";
       ShowToastMsg(str + "异常", ToastType.Warning);
     }
 
@@ -805,18 +807,18 @@ namespace QuickCastUI.ViewModels
     }
 
     /// <summary>
-    /// Only stops for the currently selected Device change the state. Task types from 0 to TYPE_BTC
+    /// Only stops for the currently selected Device change the state. Task types from 0 to TASK_SCREEN_CAST_AREA
     /// count as casting.
     /// </summary>
     private void Instance_TaskStoped(object sender, TaskChanged e)
     {
       if (Device.hardwareId.Equals(e.remoteDeviceId))
       {
-        if (e.taskType == TASKTYPE.TYPE_CTRL)
+        if (e.taskType == TASKTYPE.TASK_REMOTE_CONTROL)
         {
           IsInRemoteCtrl = false;
         }
-        else if (e.taskType >= 0 && e.taskType <= TASKTYPE.TYPE_BTC)
+        else if (e.taskType >= 0 && e.taskType <= TASKTYPE.TASK_SCREEN_CAST_AREA)
         {
           IsInScreenCast = false;
         }
@@ -831,11 +833,11 @@ namespace QuickCastUI.ViewModels
       
       if (Device.hardwareId.Equals(e.remoteDeviceId))
       {
-        if (e.taskType == TASKTYPE.TYPE_CTRL)
+        if (e.taskType == TASKTYPE.TASK_REMOTE_CONTROL)
         {
           IsInRemoteCtrl = true;
         }
-        else if (e.taskType >= 0 && e.taskType <= TASKTYPE.TYPE_BTC)
+        else if (e.taskType >= 0 && e.taskType <= TASKTYPE.TASK_SCREEN_CAST_AREA)
         {
           IsInScreenCast = true;
 
@@ -870,7 +872,7 @@ namespace QuickCastUI.ViewModels
       // With a single participant no picker is needed. Full screen is sent for that task directly.
       if (SRDeciveList.Count == 1)
       {
-        SendCmdCastMode((long)SRDeciveList.FirstOrDefault().TaskId, CastModel.FullScreen);
+        SendCmdCastMode((long)SRDeciveList.FirstOrDefault().TaskId, CastModel.CastFullScreen);
         return;
       }
 
@@ -893,7 +895,7 @@ namespace QuickCastUI.ViewModels
     /// </summary>
     public async void ConnectBtnCommandExec(object hardwareId)
     {
-      PhysicalDeviceModel dev = BTDeciveList.Where(m => m.HardwareId == hardwareId.ToString()).FirstOrDefault().Device;
+      PhysicalDeviceModel dev = BTDeciveList.Where(m => m.HardwareId == hardwareId.ToString()).FirstOrDefault()?.Device;
       if (dev == null) return;
 
       string availableIp = await IPConnectTest(dev.ip);
@@ -1053,7 +1055,7 @@ namespace QuickCastUI.ViewModels
       TaskInitMsg msg = new TaskInitMsg();
       msg.remoteDeviceId = Device.hardwareId;
       msg.remoteDeviceIp = availableIp;
-      msg.type = CopyScreenBtnChecked ? TASKTYPE.TYPE_SCREEN_CAST : TASKTYPE.TYPE_EXTEND_SCREEN_CAST;
+      msg.type = CopyScreenBtnChecked ? TASKTYPE.TASK_SCREEN_CAST_CLONE : TASKTYPE.TASK_SCREEN_CAST_EXTEND;
 
       msg.props["cmd"] = "screen_cast_on";
       msg.props["device_name"] = Services.LocalDevice.room_name;
@@ -1085,7 +1087,7 @@ namespace QuickCastUI.ViewModels
       TaskInitMsg msg = new TaskInitMsg();
       msg.remoteDeviceId = Device.hardwareId;
       msg.remoteDeviceIp = availableIp;
-      msg.type = CopyScreenBtnChecked ? TASKTYPE.TYPE_SCREEN_CAST : TASKTYPE.TYPE_EXTEND_SCREEN_CAST;
+      msg.type = CopyScreenBtnChecked ? TASKTYPE.TASK_SCREEN_CAST_CLONE : TASKTYPE.TASK_SCREEN_CAST_EXTEND;
 
       //投屏参数
       msg.props["cmd"] = "screen_cast_on";
@@ -1110,7 +1112,7 @@ namespace QuickCastUI.ViewModels
       TaskInitMsg msg = new TaskInitMsg();
       msg.remoteDeviceId = Device.hardwareId;
       msg.remoteDeviceIp = availableIp;
-      msg.type = TASKTYPE.TYPE_CTRL;
+      msg.type = TASKTYPE.TASK_REMOTE_CONTROL;
 
 
       //遥控参数
@@ -1136,7 +1138,7 @@ namespace QuickCastUI.ViewModels
     {
       // The stop type is taken from the current copy/extend choice. SetParamIsEnabled keeps that
       // choice fixed while casting, so it matches the started task.
-      TASKTYPE taskType = CopyScreenBtnChecked ? TASKTYPE.TYPE_SCREEN_CAST : TASKTYPE.TYPE_EXTEND_SCREEN_CAST;
+      TASKTYPE taskType = CopyScreenBtnChecked ? TASKTYPE.TASK_SCREEN_CAST_CLONE : TASKTYPE.TASK_SCREEN_CAST_EXTEND;
 
       ScreenHelper.Instance.StopTask(taskType, Device.hardwareId);
 
@@ -1145,7 +1147,7 @@ namespace QuickCastUI.ViewModels
 
     private void StopRemoteCtrlTask()
     {
-      ScreenHelper.Instance.StopTask(TASKTYPE.TYPE_CTRL, Device.hardwareId);
+      ScreenHelper.Instance.StopTask(TASKTYPE.TASK_REMOTE_CONTROL, Device.hardwareId);
 
       IsInRemoteCtrl = false;
     }

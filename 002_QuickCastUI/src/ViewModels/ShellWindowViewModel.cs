@@ -302,7 +302,7 @@ namespace QuickCastUI.ViewModels
         public void SwitchLanguage()
         {
             var tel = LanguageT.Instance.CurrentLanguage;
-            LanguageEnum language = CurrentLanguage.Equals("zh-CN") ? LanguageEnum.EN : LanguageEnum.CH;
+            LanguageEnum language = CurrentLanguage.Equals("zh-CN") ? LanguageEnum.en_us : LanguageEnum.zh_cn;
             LanguageT.Instance.SetCurrentLanguageResource(language);
             // Read back from the singleton instead of assigning the enum, so the property holds
             // the code the resource manager actually applied.

@@ -27,12 +27,11 @@ using System.Windows.Threading;
 using ZenleZo;
 using ZenleZo.Tools.Utils;
 using ZenleZoScreen;
-using HostEndpoint = ZenleZo.HostEndpoint;
 using System.Web;
 using PhysicalDeviceModel = QuickCastUI.Models.PhysicalDeviceModel;
 using SendFile = QuickCastUI.Models.SendFile;
 using StopSendFile = QuickCastUI.Models.StopSendFile;
-using ZenleZo.Tools.Models.Definition;
+using static ZenleZo.Tools.Models.Definition;
 
 namespace QuickCastUI.ViewModels
 {
@@ -312,7 +311,7 @@ namespace QuickCastUI.ViewModels
             catch (Exception ex)
             {
                 LogHelper.Error("文件传输失败:" + ex.ToString());
-                ShowToastMsg("文件传输失败", ToastType.ERROR);
+                ShowToastMsg("文件传输失败", ToastType.Error);
             }
         }
 
@@ -335,7 +334,7 @@ namespace QuickCastUI.ViewModels
             mEeventAggregator.GetEvent<SendFile>().Publish(sendFileEventModel);
         }
 
-        public void ShowToastMsg(string msg, ToastType toastType = ToastType.ERROR)
+        public void ShowToastMsg(string msg, ToastType toastType = ToastType.Error)
         {
             var toastMsgModel = new ToastMsgModel()
             {
@@ -476,7 +475,7 @@ namespace QuickCastUI.ViewModels
                 ret = FileTransferHelper.Instance.Init(deviceId, deviceName);
                 if (ret != 0)
                 {
-                    ShowToastMsg("文件传输-初始化失败", ToastType.ERROR);
+                    ShowToastMsg("文件传输-初始化失败", ToastType.Error);
                     return;
                 }
                 isFileTransferInit = true;
@@ -518,7 +517,7 @@ namespace QuickCastUI.ViewModels
                 // A return of 1 is shown to the user as a "not on the same Wi-Fi network" message.
                 if (ret == 1)
                 {
-                    ShowToastMsg(string.Format("请确保与{0}在同一Wi-Fi网络", deviceName), ToastType.ERROR);
+                    ShowToastMsg(string.Format("请确保与{0}在同一Wi-Fi网络", deviceName), ToastType.Error);
                     return;
                 }
 
@@ -607,7 +606,7 @@ namespace QuickCastUI.ViewModels
             if (string.IsNullOrEmpty(ip)) return "";
             if (string.IsNullOrWhiteSpace(ip))
             {
-                ShowToastMsg("IP不能为空", ToastType.ERROR);
+                ShowToastMsg("IP不能为空", ToastType.Error);
                 return "";
             }
 
@@ -615,7 +614,7 @@ namespace QuickCastUI.ViewModels
             string availableIp = await ZenleZo.Utils.WifiHelper.Instance.GetCorrectSvrIp(ip);
             if (ZenleZo.Utils.WifiHelper.wifiNotOpen.Equals(availableIp))
             {
-                ShowToastMsg("请检查本机wifi是否打开", ToastType.ERROR);
+                ShowToastMsg("请检查本机wifi是否打开", ToastType.Error);
                 return "";
             }
 
@@ -627,7 +626,7 @@ namespace QuickCastUI.ViewModels
                 var wifiStat = await ZenleZo.Utils.WifiHelper.Instance.GetWifiState();
                 if (wifiStat != Windows.Devices.Radios.RadioState.On)
                 {
-                    ShowToastMsg("请检查本机wifi是否打开", ToastType.ERROR);
+                    ShowToastMsg("请检查本机wifi是否打开", ToastType.Error);
                     return "";
                 }
                 if (ZenleZo.Utils.WifiHelper.Instance.wifi_surround.Count <= 0)
@@ -640,14 +639,14 @@ namespace QuickCastUI.ViewModels
                         var stat = await ZenleZo.Utils.WifiHelper.Instance.GetWifiState();
                         if (stat != Windows.Devices.Radios.RadioState.On)
                         {
-                            ShowToastMsg("请检查本机wifi是否打开", ToastType.ERROR);
+                            ShowToastMsg("请检查本机wifi是否打开", ToastType.Error);
                             return "";
                         }
                     }
                 }
                 // The empty availableIp then falls through to the return below, so the caller
                 // stops.
-                ShowToastMsg("请确保与大屏在同一Wi-Fi网络", ToastType.ERROR);
+                ShowToastMsg("请确保与大屏在同一Wi-Fi网络", ToastType.Error);
             }
             return availableIp;
         }

@@ -1,4 +1,3 @@
-using QuickCastUI.Events;
 using QuickCastUI.Models;
 using System;
 using Prism.Commands;
