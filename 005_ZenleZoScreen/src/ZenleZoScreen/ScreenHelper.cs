@@ -7,7 +7,8 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using ZenleZo.Tools.Models.Definition;
+using static ZenleZo.Tools.Models.Definition;
+using static ZenleZo.Tools.Models.NonDefinition;
 using ZenleZo.Tools.Utils;
 using ZenleZoScreen.Models;
 using ZenleZoScreen.Utils;
@@ -133,11 +134,14 @@ namespace ZenleZoScreen
             int objectCount = CheckHasTask();
             if (objectCount > 0) return 2;
 
-            // The task is created but not stored in allTask2Action, so callbacks for it cannot
-            // find it by actionId.
+            // Stored like StartTask's, so SCREEN_TASK_INIT_SERVER finds it by actionId.
             TaskInfo newTask = InitTask(taskId, msg);
             if (newTask != null)
             {
+                newTask.remoteDeviceId = msg.remoteDeviceId;
+                newTask.remoteDeviceName = msg.remoteDeviceName;
+                allTask2Action[newTask.taskId] = newTask;
+                if (newTask.taskType == TASKTYPE.TASK_SCREEN_CAST_EXTEND) PreviewWnd.Instance.SetTaskInfo(newTask);
                 return 0;
             }
             return 3;
@@ -277,6 +281,7 @@ namespace ZenleZoScreen
                                     StopTask(task);
                                     break;
                                 case (int)ScrSdkWrapper.ScreenMsgType.SCREEN_TASK_INIT_SERVER:
+                                    if (task != null) TaskScreenTaskInitEvent?.Invoke(this, task);
                                     break;
                                 case (int)ScrSdkWrapper.ScreenMsgType.SCREEN_TASK_STATE_SERVER:
                                     if (msg.taskState == 1)
@@ -435,6 +440,7 @@ namespace ZenleZoScreen
                     if ((int)task.taskType >= 0 && (int)task.taskType <= 3) ScreenCountdown.Instance.ShowWnd(task);
                     //投屏按钮改变状态回掉，成功后对应的小窗口按钮也要该状态
                     TaskStarted?.Invoke(this, new TaskChanged(task.taskType, task.remoteDeviceId, task.remoteDeviceName, task.taskId, task.actionId, TaskState.Start));
+                    CheckTaskNumToChangeFps();
                 }
             }
             catch (Exception)
@@ -466,6 +472,7 @@ namespace ZenleZoScreen
                 // Removes the task from the dictionary and frees it in the SDK before listeners
                 // are told it stopped.
                 UninitTask(task);
+                CheckTaskNumToChangeFps();
                 //要改投屏成功按钮状态，小窗口按钮也要结束状态
                 TaskStoped?.Invoke(this, new TaskChanged(task.taskType, task.remoteDeviceId, task.remoteDeviceName, task.taskId, task.actionId, TaskState.Stop));
             }

@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using System.Windows;
-using ZenleZo.Tools.Extensions;
 using static ZenleZo.Tools.Models.Definition;
 
 namespace ZenleZoScreen.Models

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
 
-namespace Utils
+namespace ZenleZoScreen.Utils
 {
     /// <summary>
     /// Hosts a native child window inside WPF, so that native code can draw into its handle.
@@ -30,6 +30,10 @@ namespace Utils
 
         protected override void DestroyWindowCore(HandleRef hwnd)
         {
+            DestroyWindow(hwnd.Handle);
+
+            [DllImport("user32.dll")]
+            static extern bool DestroyWindow(IntPtr hwnd);
         }
     }
 }

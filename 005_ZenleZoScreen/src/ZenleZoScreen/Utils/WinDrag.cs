@@ -3,10 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Threading;
-using BeToService.WinAPI;
+using System.Runtime.InteropServices;
 using System.ComponentModel.Design;
 
-namespace BeToScreen
+namespace ZenleZoScreen.Utils
 {
     public class WinDrag
     {
@@ -18,62 +18,41 @@ namespace BeToScreen
     /// 2023/06/21
     /// 添加对mobilephone生成window cach的支持
     /// </summary>
-    public class ReceiveWindowDragHelper
+    public partial class ReceiveWindowDragHelper
     {
-        /// <summary>
-        /// Raised with the handle and process id of the window that was dragged.
-        /// </summary>
-        public event EventHandler<WinDrag> WindowsDragEvent;
-    
-
-        public void RegistSelfWin(Window win)
-        {
-        }
-
-        public void RefreshRect(double left, double top, double width, double height)
-        {
-        }
-
-        public void RefreshDPIRect(double left, double top, double width, double height)
-        {
-        }
+        [DllImport("user32.dll")]
+        private static extern short GetAsyncKeyState(int vKey);
 
         /// <summary>
-        /// 开始工作 ← 请在注册自己成功、设置好规则和初始化完成以后启动
+        /// Follows a left-button drag of another program's window, and raises WindowsDragEvent
+        /// when that window, moved by more than 10 pixels, is let go over winRect and no window
+        /// above it covers that point.
         /// </summary>
-        public void Start()
+        private void DrapWatcher_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-        }
-
-        /// <summary>
-        /// 停止工作
-        /// </summary>
-        public void Stop()
-        {
-        }
-
-        /// <summary>
-        /// May return null, so callers must check.
-        /// </summary>
-        public List<Rect> GetAllAboveWindows(IntPtr hwnd, Rect mainWinRect)
-        {
-            return null;
-        }
-
-        /// <summary>
-        /// 允许拖出窗口
-        /// </summary>
-        public bool MoveWindowTo(IntPtr hwnd)
-        {
-            return true;
-        }
-
-        /// <summary>
-        /// The target is chosen by process id, window handle and display name.
-        /// </summary>
-        public bool MoveWindowTo(int procId, IntPtr procHwnd, string disPlayName)
-        {
-            return true;
+            if (!mRun) return;
+            var point = System.Windows.Forms.Control.MousePosition;
+            bool leftDown = (GetAsyncKeyState(0x01) & 0x8000) != 0;
+            if (leftDown && !isDrap)
+            {
+                var hwnd = GetParentWinPtr(GetMousePoint(point));
+                var processId = GetProcessId(hwnd);
+                if (nonsupportProcess.ContainsKey(processId) || selfWinProcess.ContainsKey(processId)) return;
+                dragHwnd = hwnd;
+                dragProcessId = processId;
+                dragHwndRect = GetWindowRect(hwnd);
+                maskHwndRect = GetMaskWinRectList2(hwnd, winRect);
+                isDrap = true;
+            }
+            else if (!leftDown && isDrap)
+            {
+                isDrap = false;
+                if (CheckDrapToMove(point) && UpPointNoInMaskRect(point) && CurWinIsMove())
+                {
+                    var drag = new WinDrag { Wind = dragHwnd, ProcId = dragProcessId };
+                    Dispatcher.BeginInvoke(new Action(() => WindowsDragEvent?.Invoke(this, drag)));
+                }
+            }
         }
     }
 }

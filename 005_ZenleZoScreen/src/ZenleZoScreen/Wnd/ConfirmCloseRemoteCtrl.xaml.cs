@@ -1,14 +1,19 @@
-using BeToService.Model;
 using System.Windows;
 using System.Windows.Controls;
-using static BeToService.Def.Definition;
+using ZenleZoScreen.Models;
 
-namespace BeToScreen
+namespace ZenleZoScreen.Wnd
 {
     public partial class ConfirmCloseRemoteCtrl : Window
     {
         public static ConfirmCloseRemoteCtrl Instance { get => CurConfirmWnd; }
         private static ConfirmCloseRemoteCtrl CurConfirmWnd = null;
+
+        public ConfirmCloseRemoteCtrl()
+        {
+            InitializeComponent();
+            CurConfirmWnd = this;
+        }
 
         public void ShowDlg(TaskInfo task)
         {
@@ -25,6 +30,16 @@ namespace BeToScreen
         public void HideDlg()
         {
             Visibility = Visibility.Hidden;
+        }
+
+        private void EnableControls(TaskInfo task)
+        {
+            DataContext = task;
+        }
+
+        private void Ok_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

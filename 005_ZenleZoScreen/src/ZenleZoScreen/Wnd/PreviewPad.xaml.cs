@@ -1,15 +1,12 @@
-using BeToService.Def;
-using BeToService.Model;
-using BeToService;
+using ZenleZoScreen.Models;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Controls.Primitives;
-using BeToUtilities;
 using log4net;
 
-namespace BeToScreen
+namespace ZenleZoScreen.Wnd
 {
     /// <summary>
     /// Preivew.xaml 的交互逻辑
@@ -34,8 +31,18 @@ namespace BeToScreen
         /// </summary>
         public IntPtr HWND { get => new WindowInteropHelper(this).Handle; }
 
+        public PreviewWnd()
+        {
+            InitializeComponent();
+        }
+
         public static void Init()
         {
+            curWnd = new PreviewWnd();
+            curWnd.indicator = new IndicatorWnd();
+            // InitCast hands HWND to the SDK before the preview is ever shown.
+            new WindowInteropHelper(curWnd).EnsureHandle();
+            curWnd.LocationChanged += (s, e) => curWnd.indicator.SyncPosition();
         }
 
         /// <summary>
@@ -43,10 +50,17 @@ namespace BeToScreen
         /// </summary>
         public static void ShowWnd()
         {
+            curWnd.Show();
+            curWnd.indicator.Show();
+            curWnd.indicator.SyncPosition();
+            curWnd.indicator.ChangeDragWinHelp(true);
         }
 
         public static void HideWnd()
         {
+            curWnd.indicator.ChangeDragWinHelp(false);
+            curWnd.indicator.Hide();
+            curWnd.Hide();
         }
 
         public static void CloseWnd()
@@ -57,6 +71,7 @@ namespace BeToScreen
 
         public void SetTaskInfo(TaskInfo _taskInfo)
         {
+            indicator.taskInfo = _taskInfo;
         }
         #endregion
     }

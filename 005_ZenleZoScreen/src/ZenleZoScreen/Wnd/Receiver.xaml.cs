@@ -1,9 +1,10 @@
-using BeToService.WinAPI;
 using System;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
+using ZenleZo.Tools.Utils;
 
-namespace BeToScreen
+namespace ZenleZoScreen.Wnd
 {
     /// <summary>
     /// 接收端预览窗口
@@ -16,11 +17,23 @@ namespace BeToScreen
 
         private static ReceiverPreviewWnd CurWnd = null;
 
+        [DllImport("user32.dll")]
+        private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
+
+        public ReceiverPreviewWnd()
+        {
+            InitializeComponent();
+            // The video window sits under the close bar and moves with this window.
+            LocationChanged += (s, e) => VideoWnd.Instance?.PlaceIn(this);
+        }
+
         /// <summary>
         /// Sets up the shared instance that Instance returns.
         /// </summary>
         public static void Init()
         {
+            CurWnd = new ReceiverPreviewWnd();
+            VideoWnd.Init();
         }
 
         /// <summary>
@@ -29,11 +42,17 @@ namespace BeToScreen
         public void ShowWnd(IntPtr hVideoWnd)
         {
             this.Visibility = Visibility.Visible;
+            VideoWnd.Instance.PlaceIn(this);
+            VideoWnd.ShowWnd();
+            SetParent(hVideoWnd, VideoWnd.Instance.host.Handle);
+            var rect = GetVideoRect();
+            Utility.MoveWindow(hVideoWnd, (int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height, true);
         }
 
         public void HideWnd()
         {
             this.Visibility = Visibility.Hidden;
+            VideoWnd.HideWnd();
         }
 
         public void CloseWnd()
@@ -41,6 +60,11 @@ namespace BeToScreen
             // Clearing the static makes Instance return null, so callers must check for null after
             // the window closes.
             CurWnd = null;
+        }
+
+        private void Close_Click(object sender, RoutedEventArgs e)
+        {
+            CloseScreenCast?.Invoke(this, null);
         }
 
         public Rect GetVideoRect()

@@ -1,11 +1,11 @@
-using BeToService.WinAPI;
+using ZenleZo.Tools.Utils;
 using log4net;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 
-namespace BeToScreen
+namespace ZenleZoScreen.Wnd
 {
     /// <summary>
     /// Interaction logic for VideoWnd.xaml
@@ -24,16 +24,42 @@ namespace BeToScreen
         public IntPtr HWND { get => new WindowInteropHelper(this).Handle; }
 
 
+        public VideoWnd()
+        {
+            InitializeComponent();
+        }
+
         public static void Init()
         {
+            CurWnd = new VideoWnd();
         }
 
         public static void ShowWnd()
         {
+            CurWnd.Show();
         }
 
         public static void HideWnd()
         {
+            CurWnd.Hide();
+        }
+
+        /// <summary>
+        /// Covers the owner's client area below its close bar.
+        /// </summary>
+        public void PlaceIn(Window owner)
+        {
+            Owner = owner;
+            Left = owner.Left;
+            Top = owner.Top + owner.Height - Height;
+        }
+
+        /// <summary>
+        /// The area of the native host in pixels, relative to the host.
+        /// </summary>
+        public Rect getRenderRect()
+        {
+            return new Rect(0, 0, host.ActualWidth * Utility.DPIScale, host.ActualHeight * Utility.DPIScale);
         }
 
         public static void CloseWnd()
