@@ -141,7 +141,6 @@ namespace ZenleZoScreen
                 newTask.remoteDeviceId = msg.remoteDeviceId;
                 newTask.remoteDeviceName = msg.remoteDeviceName;
                 allTask2Action[newTask.taskId] = newTask;
-                if (newTask.taskType == TASKTYPE.TASK_SCREEN_CAST_EXTEND) PreviewWnd.Instance.SetTaskInfo(newTask);
                 return 0;
             }
             return 3;
