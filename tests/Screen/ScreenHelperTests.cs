@@ -41,8 +41,14 @@ namespace Tests.Screen
             var helper = NewHelper();
             Assert.Equal(-1, helper.SocketInit(RemoteMsg(TASKTYPE.TASK_SCREEN_CAST_AREA, "B")));
 
-            // Without ScrSDK.dll the SDK makes no task: 3, and nothing is kept.
+            // The JSON handed to the SDK is logged just before; without ScrSDK.dll the SDK makes no
+            // task: 3, and nothing is kept.
+            LogHelper.Init(ScreenHelper.COMPANY, ScreenHelper.PRODUCT, ScreenHelper.SUB_PRODUCT);
+            var logged = new log4net.Appender.MemoryAppender();
+            ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository(typeof(LogHelper).Assembly)).Root.AddAppender(logged);
             Assert.Equal(3, helper.SocketInit(RemoteMsg(TASKTYPE.TASK_REMOTE_CONTROL, "B")));
+            Assert.Contains("{\"targetIp\":\"127.0.0.1\", \"targetPort\":12345,\"taskType\":4,\"withFrame\":1,\"isVisible\":1,\"caption\":\"PC\"}",
+                logged.GetEvents().Select(e => e.RenderedMessage));
             Assert.Empty(helper.allTask2Action);
 
             // A remote-control task blocks any new task.
