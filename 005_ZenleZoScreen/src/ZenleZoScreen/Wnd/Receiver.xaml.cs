@@ -23,8 +23,6 @@ namespace ZenleZoScreen.Wnd
         public ReceiverPreviewWnd()
         {
             InitializeComponent();
-            // The video window sits under the close bar and moves with this window.
-            LocationChanged += (s, e) => VideoWnd.Instance?.PlaceIn(this);
         }
 
         /// <summary>
@@ -42,9 +40,13 @@ namespace ZenleZoScreen.Wnd
         public void ShowWnd(IntPtr hVideoWnd)
         {
             this.Visibility = Visibility.Visible;
-            VideoWnd.Instance.PlaceIn(this);
+            // The video window covers this window below its close bar.
+            var video = VideoWnd.Instance;
+            video.Owner = this;
+            video.Left = Left;
+            video.Top = Top + Height - video.Height;
             VideoWnd.ShowWnd();
-            SetParent(hVideoWnd, VideoWnd.Instance.host.Handle);
+            SetParent(hVideoWnd, video.host.Handle);
             var rect = GetVideoRect();
             Utility.MoveWindow(hVideoWnd, (int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height, true);
         }

@@ -45,16 +45,6 @@ namespace ZenleZoScreen.Wnd
         }
 
         /// <summary>
-        /// Covers the owner's client area below its close bar.
-        /// </summary>
-        public void PlaceIn(Window owner)
-        {
-            Owner = owner;
-            Left = owner.Left;
-            Top = owner.Top + owner.Height - Height;
-        }
-
-        /// <summary>
         /// The area of the native host in pixels, relative to the host.
         /// </summary>
         public Rect getRenderRect()
