@@ -14,7 +14,7 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using static BeToScreen.ScrSdkWrapper;
-using static BeToService.Model.BeToMatchedStream;
+using static BeToService.Model.BeToMatchedStreamInfo;
 
 namespace BeToScreen
 {

@@ -1,4 +1,3 @@
-using BeToService.WinAPI;
 using log4net;
 using System;
 namespace BeToService.Def
@@ -82,8 +81,26 @@ namespace BeToService.Def
         #endregion
 
     }
+    public class Cmd
+    {
+        public const String CMD_SCAN_DEVICE = "scan_device";
+    }
     public class Definition
     {
+        /// <summary>
+        /// Keys of a stream's data_properties and network_requirement.
+        /// </summary>
+        public const String KEY_DATA_TYPE = "Type";
+        public const String KEY_DATA_CONTENT_TYPE = "ContentType";
+        public const String KEY_DATA_PIN = "Pin";
+        public const String KEY_TRANSMIT_PROTOCOL = "Transport Protocols";
+        public const String KEY_E2E_PROTOCOL = "E2E Protocol";
+        public const String KEY_E2E_PORT = "E2E Port";
+        public const String KEY_AVAILABLE_IP = "Available IP";
+        public const String KEY_BANDWIDTH_PRIORITY = "Bandwidth Priority";
+        public const String KEY_TRANSMIT_SOLUTION = "Transmit Solution";
+        public const String KEY_TRANSMIT_SOLUTION_OLD = "transmit_solution";
+
         public enum BETO_PHYSICAL_DEVICE_TYPE
         {
             NONE,
@@ -180,6 +197,15 @@ namespace BeToService.Def
             output = -1,
             inplace = unknown,
             input = 1,
+            outbound = output,
+            inbound = input,
+            end,
+        }
+
+        public enum BETO_DATA_SUBSCRIPTION_TYPE
+        {
+            unknown,
+            auto,
             end,
         }
 

@@ -149,9 +149,7 @@ namespace BeToService.Def
         {
             if (fromFile == false)
             {
-                // The indexer throws when prop is missing, so the null-default checks in GetInt
-                // are never reached for a missing key.
-                return this._listProps[prop];
+                return this._listProps.TryGetValue(prop, out var val) ? val : null;
             }
 
             return this.GetProperty(prop);

@@ -15,6 +15,10 @@ namespace BeToService.Model
         public BeToFunctionDeviceInfo basicInfo { get; set; }
         public List<BeToDataStream> supported_streams { get; set; }
         public Dictionary<String, Object> customized_properties { get; set; }
+        /// <summary>
+        /// The stream pairs this device takes part in, as the bus last announced them.
+        /// </summary>
+        public List<BeToMatchedStreamInfo> matchedStreams { get; set; }
 
         /// <summary>
         /// Pairs each outbound stream of this device with the first inbound stream of funcDev that

@@ -156,7 +156,7 @@ namespace BeToService.Model
                             input_stream_id = s1.Value.id,
                             input_stream_category = (int)s1.Value.stream_category,
 
-                            status = Definition.MATCHED_STREAM_STATUS.paused
+                            status = Definition.MATCHED_STREAM_STATUS.pause
                         });
                     }
                 }
@@ -206,7 +206,7 @@ namespace BeToService.Model
                             input_stream_id = s1.Value.id,
                             input_stream_category = (int)s1.Value.stream_category,
 
-                            status = Definition.MATCHED_STREAM_STATUS.paused
+                            status = Definition.MATCHED_STREAM_STATUS.pause
                         });
                     }
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using BeToService.Def;
 
 namespace BeToService.Model
 {
@@ -13,6 +14,13 @@ namespace BeToService.Model
     {
         //子功能设备的uid
         public string uid { get; set; }
+
+        // 流的id、方向(BETO_DATA_DIRECTION)、订阅方式(BETO_DATA_SUBSCRIPTION_TYPE)、类别及可配对的类别
+        public string id { get; set; }
+        public int direction { get; set; }
+        public int subscription_type { get; set; }
+        public int stream_category { get; set; }
+        public int[] compatible_streams { get; set; }
 
         //数据类别
         // 0: content
@@ -89,7 +97,7 @@ namespace BeToService.Model
         }
 
         /// <summary>
-        /// Direction must be equal. Device-to-cloud streams compare E2E port only; the others
+        /// Direction must be equal. Device-to-cloud streams compare E2E port and IP lists; the others
         /// compare type, content type, protocols, IPs and either form of transmit solution.
         /// </summary>
         public bool isMatch(BeToDataStream remoteStream)
@@ -108,9 +116,9 @@ namespace BeToService.Model
                     return false;
                 }
 
-                if (!this.network_requirement.TryGetValue(Definition.KEY_AVAILABLE_IP, out var remoteAvailableIp) &&
-                    !remoteStream.network_requirement.TryGetValue(Definition.KEY_AVAILABLE_IP, out var localAvailableIp) &&
-                    JToken.DeepEquals((JArray)remoteAvailableIp, (JArray)localAvailableIp))
+                if (this.network_requirement.TryGetValue(Definition.KEY_AVAILABLE_IP, out var remoteAvailableIp) &&
+                    remoteStream.network_requirement.TryGetValue(Definition.KEY_AVAILABLE_IP, out var localAvailableIp) &&
+                    !JToken.DeepEquals((JArray)remoteAvailableIp, (JArray)localAvailableIp))
                 {
                     return false;
                 }

@@ -1,12 +1,10 @@
 using System;
+using System.Buffers;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using BeToService.Model;
 using MQTTnet;
-using MQTTnet.Client;
-using MQTTnet.Client.Connecting;
-using MQTTnet.Client.Disconnecting;
-using MQTTnet.Client.Options;
-using MQTTnet.Client.Receiving;
+using MQTTnet.Packets;
 
 namespace BeToService.Mqtt
 {
@@ -26,7 +24,9 @@ namespace BeToService.Mqtt
         public event EventHandler<MqttMsgEventArgs> MsgReceived;
 
         private IMqttClient _mqttClient;
-        private IMqttClientOptions _mqttClientOptions;
+        private MqttClientOptions _mqttClientOptions;
+
+        public BeToFunctionDevice FuncDev { get; set; }
 
         public bool IsConnected => _mqttClient.IsConnected;
         /// <summary>
@@ -42,9 +42,9 @@ namespace BeToService.Mqtt
         /// </summary>
         public async void Connect(string svr, int port, string clientId, string usr = "screen", string pwd = "<mqtt-password>")
         {
-            var mqttFactory = new MQTTnet.MqttFactory();
+            var mqttFactory = new MQTTnet.MqttClientFactory();
             _mqttClient = mqttFactory.CreateMqttClient();
-            _mqttClientOptions = new MQTTnet.Client.Options.MqttClientOptionsBuilder()
+            _mqttClientOptions = new MQTTnet.MqttClientOptionsBuilder()
                                         .WithClientId($"{clientId}")
                                         .WithTcpServer(svr, port)
                                         .WithCredentials(usr, pwd)
@@ -53,7 +53,7 @@ namespace BeToService.Mqtt
                                         .WithKeepAlivePeriod(TimeSpan.FromSeconds(10))
                                         .Build();
 
-            _mqttClient.ApplicationMessageReceivedHandler = new MqttApplicationMessageReceivedHandlerDelegate(e =>
+            _mqttClient.ApplicationMessageReceivedAsync += e =>
             {
                 string topic = e.ApplicationMessage.Topic;
                 // Only the last topic segment is passed on, so "a/b/status" arrives as "status".
@@ -68,32 +68,44 @@ namespace BeToService.Mqtt
                 var args = new MqttMsgEventArgs
                 {
                     Topic = topic,
-                    Payload = e.ApplicationMessage.Payload,
+                    Payload = e.ApplicationMessage.Payload.ToArray(),
                     ClientId = e.ClientId,
                 };
                 this.MsgReceived?.Invoke(this, args);
-            });
+                return Task.CompletedTask;
+            };
 
             // Retries after a 2 s delay. A failure on the retry calls this handler again, so the
             // loop goes on until a connect succeeds.
-            _mqttClient.ConnectingFailedHandler = new ConnectingFailedHandlerDelegate(async e =>
+            _mqttClient.DisconnectedAsync += async e =>
             {
+                if (e.ClientWasConnected)
+                {
+                    return;
+                }
                 this.SvrConnectingFailed?.Invoke(this, e);
                 await Task.Delay(TimeSpan.FromSeconds(2));
                 await _mqttClient.ReconnectAsync();
-            });
+            };
 
-            _mqttClient.ConnectedHandler = new MqttClientConnectedHandlerDelegate(async e =>
+            _mqttClient.ConnectedAsync += async e =>
             {
                 this.SvrConnected?.Invoke(this, e);
-            });
+            };
 
-            this._mqttClient.DisconnectedHandler = new MqttClientDisconnectedHandlerDelegate(async e =>
+            this._mqttClient.DisconnectedAsync += async e =>
             {
                 this.SvrDisconnected?.Invoke(this, e);
-            });
+            };
 
-            await _mqttClient.ConnectAsync(_mqttClientOptions);
+            try
+            {
+                await _mqttClient.ConnectAsync(_mqttClientOptions);
+            }
+            catch (MQTTnet.Exceptions.MqttCommunicationException)
+            {
+                // Reported through DisconnectedAsync above, which tries again.
+            }
         }
 
         public async void Disconnect()
@@ -103,12 +115,12 @@ namespace BeToService.Mqtt
 
         public void Unsubscribe(List<string> topics)
         {
-            this._mqttClient.UnsubscribeAsync(topics.ToArray());
+            this._mqttClient.UnsubscribeAsync(new MqttClientUnsubscribeOptions { TopicFilters = topics });
         }
 
         /// <summary>
-        /// Returns without subscribing when Connect has not been called. Topics that end with
-        /// suffix are skipped; with the default "", every topic ends with it, so nothing is
+        /// Returns without subscribing when Connect has not been called. Topics that do not end with
+        /// suffix are skipped; with the default "", every topic ends with it, so all are
         /// subscribed.
         /// </summary>
         public async void Subscribe(Dictionary<string, int> dicTopic, string suffix = "")
@@ -122,7 +134,7 @@ namespace BeToService.Mqtt
 
             foreach (var v in dicTopic)
             {
-                if (v.Key.EndsWith(suffix))
+                if (!v.Key.EndsWith(suffix))
                 {
                     continue;
                 }
@@ -134,7 +146,7 @@ namespace BeToService.Mqtt
                 });
             }
 
-            await _mqttClient.SubscribeAsync(topicFilter.ToArray());
+            await _mqttClient.SubscribeAsync(new MqttClientSubscribeOptions { TopicFilters = topicFilter });
         }
 
         public async void Publish(string topic, string payload, string suffix = "", bool retain = false, int qos = 1, bool zipPayload = true)
@@ -172,7 +184,7 @@ namespace BeToService.Mqtt
                     QualityOfServiceLevel = (MQTTnet.Protocol.MqttQualityOfServiceLevel)qos,
                     Retain = retain, //后续消息发送时，会清除残留消息
                     ContentType = "Content-Type:application/json; charset=UTF-8", //设置这个会导致off-line消息没有payload;所以需要编码成28 bytes之内
-                    Payload = zipPayload ? GZipNetClient.GZipHelper.Compress(payload) : GZipNetClient.GZipHelper.Gzip(payload)
+                    Payload = new ReadOnlySequence<byte>(zipPayload ? GZipNetClient.GZipHelper.Compress(payload) : GZipNetClient.GZipHelper.Gzip(payload))
                 };
             }
             await _mqttClient.PublishAsync(message);
@@ -208,7 +220,7 @@ namespace BeToService.Mqtt
                     QualityOfServiceLevel = (MQTTnet.Protocol.MqttQualityOfServiceLevel)qos,
                     Retain = retain, //后续消息发送时，会清除残留消息
                     ContentType = "Content-Type:application/json; charset=UTF-8", //设置这个会导致off-line消息没有payload;所以需要编码成28 bytes之内
-                    Payload = zipPayload ? GZipNetClient.GZipHelper.Compress(payload) : GZipNetClient.GZipHelper.Gzip(payload)
+                    Payload = new ReadOnlySequence<byte>(zipPayload ? GZipNetClient.GZipHelper.Compress(payload) : GZipNetClient.GZipHelper.Gzip(payload))
                 };
             }
             // Not awaited, so publish errors are not seen by the caller.

@@ -1,9 +1,6 @@
-using BeToScreen;
 using BeToService.Def;
 using BeToService.Model;
-using BeToService.WinAPI;
 using MQTTnet;
-using MQTTnet.Client;
 using MQTTnet.Packets;
 using MQTTnet.Protocol;
 using Newtonsoft.Json;
