@@ -206,6 +206,8 @@ namespace ZenleZo
                 LocalDevice.room_name = LocalDevice.name;
                 LocalDevice.current_room = LocalDevice.hardware_id;
 
+                WifiHelper.Instance.GetConnectedWifiIpV4();
+                WifiHelper.Instance.GetConnectedHotspotIp();
                 LocalDevice.ip = Utility.GetConfigString("local_device_ip", WifiHelper.Instance.CurrentConnectedWifiIpV4);
                 // This reads the same config key as ip, so a configured local_device_ip overrides
                 // both the Wi-Fi and the hotspot address.

@@ -7,6 +7,7 @@ using Windows.Devices.Bluetooth.Advertisement;
 using Windows.Devices.Radios;
 using Windows.Foundation;
 using Windows.Storage.Streams;
+using Buffer = System.Buffer;
 using ZenleZo.Tools.Utils;
 using System.Configuration;
 using System.Linq;
@@ -216,7 +217,7 @@ namespace ZenleZo.Bluetooth
 
 
 
-                    if (!string.IsNullOrWhiteSpace(ip))
+                    if (!string.IsNullOrWhiteSpace(ip) && ip.Split(".", StringSplitOptions.RemoveEmptyEntries).Length == 4)
                     {
                         // Each octet must parse as 0-255, or Convert.ToByte throws and the whole
                         // refresh is abandoned.

@@ -8,6 +8,7 @@ using System.Text;
 using Windows.Devices.Bluetooth.Advertisement;
 using Windows.Foundation;
 using Windows.Storage.Streams;
+using Buffer = System.Buffer;
 
 using ZenleZo.Model;
 using ZenleZo.Tools.Utils;

@@ -37,15 +37,14 @@ namespace ZenleZo.Model
 
         public static BeToPhysicalDevice AddOrUpdateDevice(BeToPhysicalDevice dev)
         {
-            // The update delegate returns the stored value, so an existing entry is kept and the
-            // incoming object is discarded; the return value is whichever instance is now stored.
-            var vm =  DeviceVms.AddOrUpdate(dev.hardware_id, dev, (key, value) => value);
+            // An existing entry is replaced by the incoming device; the return value is the one now stored.
+            var vm =  DeviceVms.AddOrUpdate(dev.hardware_id, dev, (key, value) => dev);
             return vm;
         }
 
         public static BeToPhysicalDevice Update(BeToPhysicalDevice dev)
         {
-            var vm =  DeviceVms.AddOrUpdate(dev.hardware_id, dev, (key, value) => value);
+            var vm =  DeviceVms.AddOrUpdate(dev.hardware_id, dev, (key, value) => dev);
             return vm;
         }
 

@@ -114,8 +114,7 @@ namespace ZenleZo.Model
             }
             set
             {
-                // The assigned value is ignored; the setter always stores the current local time.
-                Instance.SetValue("FirstLunchTime", DateTime.Now.ToString("yyyyMMddHHmmss"));
+                Instance.SetValue("FirstLunchTime", value?.ToString("yyyyMMddHHmmss"));
             }
         }
 
