@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using global::ZenleZo;
 using global::ZenleZo.Bluetooth;
 using global::ZenleZo.Model;
@@ -81,6 +79,31 @@ namespace Tests.ZenleZo
                 Services.Instance.PhysicalDeviceDiscovered -= onDiscovered;
                 Services.Instance.PhysicalDeviceUpdated -= onUpdated;
                 Services.Instance.PhysicalDeviceLeaved -= onLeaved;
+            }
+        }
+
+        [Fact]
+        public void RenameOfAnUnknownDisplayIsPassedOnWithoutListingIt()
+        {
+            DevicePropChangedMsg updated = null;
+            PhysicalDeviceFoundMsg discovered = null;
+            EventHandler<DevicePropChangedMsg> onUpdated = (s, e) => updated = e;
+            EventHandler<PhysicalDeviceFoundMsg> onDiscovered = (s, e) => discovered = e;
+            Services.Instance.PhysicalDeviceUpdated += onUpdated;
+            Services.Instance.PhysicalDeviceDiscovered += onDiscovered;
+            try
+            {
+                var rename = new DevicePropChangedMsg() { physical_device_id = "C00000000001" };
+                rename.props["room_name"] = "Board Room";
+                ZenleZoOnLinux.Raise("PhysicalDeviceRefreshed", rename);
+                Assert.Same(rename, updated);
+                Assert.Null(discovered);
+                Assert.False(DeviceHelper.HasDevice("C00000000001"));
+            }
+            finally
+            {
+                Services.Instance.PhysicalDeviceUpdated -= onUpdated;
+                Services.Instance.PhysicalDeviceDiscovered -= onDiscovered;
             }
         }
 
