@@ -59,28 +59,28 @@ namespace Tests.BeToService
             }
         }
 
+        // The brokers of these tests stay up until the run ends: Subscribe and Publish are async void,
+        // and an ack still awaited when its broker stops would end the process.
+
         [Fact]
         public async Task JoinsTheBusAndReceivesWhatIsPublished()
         {
             int port = FreePort();
-            using (var server = await StartBroker(port))
-            {
-                var subscribed = new TaskCompletionSource<string>();
-                server.ClientSubscribedTopicAsync += e => { subscribed.TrySetResult(e.TopicFilter.Topic); return Task.CompletedTask; };
-                var device = await Join(port, "BeToScreen_42");
-                var received = new TaskCompletionSource<MqttMsgEventArgs>();
-                device.MsgReceived += (s, e) => received.TrySetResult(e);
+            var server = await StartBroker(port);
+            var subscribed = new TaskCompletionSource<string>();
+            server.ClientSubscribedTopicAsync += e => { subscribed.TrySetResult(e.TopicFilter.Topic); return Task.CompletedTask; };
+            var device = await Join(port, "BeToScreen_42");
+            var received = new TaskCompletionSource<MqttMsgEventArgs>();
+            device.MsgReceived += (s, e) => received.TrySetResult(e);
 
-                device.Subscribe(new Dictionary<string, int> { { Topics.TOPIC_BETO_FUNDEV_INIT_TASK, 1 } });
-                Assert.Equal(Topics.TOPIC_BETO_FUNDEV_INIT_TASK, await subscribed.Task.WaitAsync(Wait));
-                // QoS 0: Publish is async void, and a QoS 1 ack still awaited when the broker stops would end the process.
-                device.Publish(Topics.TOPIC_BETO_FUNDEV_INIT_TASK, "{\"cmd\":\"init_task\"}", qos: 0);
+            device.Subscribe(new Dictionary<string, int> { { Topics.TOPIC_BETO_FUNDEV_INIT_TASK, 1 } });
+            Assert.Equal(Topics.TOPIC_BETO_FUNDEV_INIT_TASK, await subscribed.Task.WaitAsync(Wait));
+            device.Publish(Topics.TOPIC_BETO_FUNDEV_INIT_TASK, "{\"cmd\":\"init_task\"}");
 
-                var msg = await received.Task.WaitAsync(Wait);
-                Assert.Equal("init_task", msg.Topic);
-                Assert.Equal("{\"cmd\":\"init_task\"}", Gunzip(msg.Payload));
-                Assert.Equal("BeToScreen_42", msg.ClientId);
-            }
+            var msg = await received.Task.WaitAsync(Wait);
+            Assert.Equal("init_task", msg.Topic);
+            Assert.Equal("{\"cmd\":\"init_task\"}", Gunzip(msg.Payload));
+            Assert.Equal("BeToScreen_42", msg.ClientId);
         }
 
         [Fact]
@@ -108,44 +108,35 @@ namespace Tests.BeToService
         public async Task SubscribeTakesOnlyTheTopicsEndingWithTheSuffix()
         {
             int port = FreePort();
-            using (var server = await StartBroker(port))
-            {
-                var topics = new List<string>();
-                var subscribed = new TaskCompletionSource<bool>();
-                server.ClientSubscribedTopicAsync += e =>
-                {
-                    lock (topics) topics.Add(e.TopicFilter.Topic);
-                    subscribed.TrySetResult(true);
-                    return Task.CompletedTask;
-                };
-                var device = await Join(port, "BeToScreen_2");
+            var server = await StartBroker(port);
+            var topics = new List<string>();
+            var subAck = new TaskCompletionSource<bool>();
+            server.ClientSubscribedTopicAsync += e => { topics.Add(e.TopicFilter.Topic); return Task.CompletedTask; };
+            server.InterceptingOutboundPacketAsync += e => { if (e.Packet is MqttSubAckPacket) subAck.TrySetResult(true); return Task.CompletedTask; };
+            var device = await Join(port, "BeToScreen_2");
 
-                device.Subscribe(new Dictionary<string, int> { { "/beto/1.0/a/BeToScreen_2", 1 }, { "/beto/1.0/b", 1 } }, "BeToScreen_2");
-                await subscribed.Task.WaitAsync(Wait);
-                await Task.Delay(300);
+            device.Subscribe(new Dictionary<string, int> { { "/beto/1.0/a/BeToScreen_2", 1 }, { "/beto/1.0/b", 1 } }, "BeToScreen_2");
+            await subAck.Task.WaitAsync(Wait);
 
-                Assert.Equal(new[] { "/beto/1.0/a/BeToScreen_2" }, topics);
-            }
+            Assert.Equal(new[] { "/beto/1.0/a/BeToScreen_2" }, topics);
         }
 
         [Fact]
         public async Task PublishWithQuerySendsMqtt5PropertiesOnThePathBeforeIt()
         {
             int port = FreePort();
-            using (var server = await StartBroker(port))
-            {
-                var published = new TaskCompletionSource<MqttApplicationMessage>();
-                server.InterceptingPublishAsync += e => { published.TrySetResult(e.ApplicationMessage); return Task.CompletedTask; };
-                var device = await Join(port, "BeToScreen_3");
+            var server = await StartBroker(port);
+            var published = new TaskCompletionSource<MqttApplicationMessage>();
+            server.InterceptingPublishAsync += e => { published.TrySetResult(e.ApplicationMessage); return Task.CompletedTask; };
+            var device = await Join(port, "BeToScreen_3");
 
-                device.Publish(Topics.TOPIC_BETO_TRAY_TOAST + "?json", Encoding.UTF8.GetBytes("{}"));
+            device.Publish(Topics.TOPIC_BETO_TRAY_TOAST + "?json", Encoding.UTF8.GetBytes("{}"));
 
-                var message = await published.Task.WaitAsync(Wait);
-                Assert.Equal(Topics.TOPIC_BETO_TRAY_TOAST, message.Topic);
-                Assert.Equal("Content-Type:application/json; charset=UTF-8", message.ContentType);
-                Assert.Contains(message.UserProperties, p => p.Name == "By" && p.ReadValueAsString() == "MqttNetClient");
-                Assert.Equal("{}", Gunzip(message.Payload.ToArray()));
-            }
+            var message = await published.Task.WaitAsync(Wait);
+            Assert.Equal(Topics.TOPIC_BETO_TRAY_TOAST, message.Topic);
+            Assert.Equal("Content-Type:application/json; charset=UTF-8", message.ContentType);
+            Assert.Contains(message.UserProperties, p => p.Name == "By" && p.ReadValueAsString() == "MqttNetClient");
+            Assert.Equal("{}", Gunzip(message.Payload.ToArray()));
         }
     }
 }
