@@ -151,7 +151,7 @@ namespace ZenleZoScreen.Wnd
                 var lbi = new ListBoxItemImage { Title = item.deviceName, TaskId = Convert.ToInt64(item.taskId) };
                 // The entry whose task id matches this window's actionId is marked local and
                 // always placed first, ahead of the remote devices.
-                if (Convert.ToInt64(item.taskId) == taskInfo.actionId)
+                if (Convert.ToInt64(item.taskId) == taskInfo?.actionId)
                 {
                     lbi.IsLocal = true;
                     SRDeciveList.Insert(0, lbi);
