@@ -18,7 +18,7 @@ namespace Tests.QuickCastUI
         const string SwitchQuestion = "是否切换连接？\r\n\r\n此操作将断开当前投屏、遥控和文件传输。";
 
         [Fact]
-        public void LocalDevice_PublishedOnStart_MarksLocalAndRenames()
+        public void LocalDevice_IsMarkedLocal_RenameNoticedIgnoringCase()
         {
             GlobalProperty.Instance.LocalDevice = new BeToPhysicalDevice { hardware_id = "PC-1", room_name = "Room A" };
             Assert.True(GlobalHelper.IsLocal("PC-1"));
