@@ -4,7 +4,19 @@ using static BeToScreen.MainWindow;
 
 namespace BeToScreen
 {
-    public partial class ConfirmStopScreenCast : Window
+    public partial class ConfirmReCast : Window
     {
+        public ConfirmReCast()
+        {
+            InitializeComponent();
+            tbMsg.Text = GetString("ReCastMsg");
+            btnOK.Content = GetString("OK");
+            btnCancel.Content = GetString("Cancel");
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

@@ -8,5 +8,14 @@ namespace BeToScreen
     /// </summary>
     public partial class ExitBtn : Window
     {
+        public ExitBtn()
+        {
+            InitializeComponent();
+        }
+
+        private void Exit_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
     }
 }

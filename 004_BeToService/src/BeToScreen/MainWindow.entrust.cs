@@ -1,13 +1,15 @@
 using BeToService.Def;
 using BeToService.Model;
 using BeToService.Mqtt;
-using BeToService.WinAPI;
 using log4net;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Linq;
 using System.Resources;
+using ZenleZoScreen;
 using static BeToScreen.ScrSdkWrapper;
 using static BeToService.Def.Definition;
+using TaskInfo = ZenleZoScreen.Models.TaskInfo;
 
 namespace BeToScreen
 {
@@ -19,6 +21,7 @@ namespace BeToScreen
         /// </summary>
         public void ShowToast(ToastType type, string content, int duration = 6)
         {
+            MqttDev.Publish(Topics.TOPIC_BETO_TRAY_TOAST, new TrayToastMsg { timeStamp = DateTimeOffset.Now.ToUnixTimeMilliseconds(), from = ClientId, type = type, caption = Program.SUB_PRODUCT, content = content, duration = duration }.ToJson());
         }
         #endregion
         #region 任务流程
@@ -28,6 +31,7 @@ namespace BeToScreen
         /// </summary>
         public void StartTask(TaskInfo task)
         {
+            ScreenHelper.Instance.StartTask(task);
         }
 
         /// <summary>
@@ -36,10 +40,12 @@ namespace BeToScreen
         /// <param name="uninit">是否已经uninit了，它会调用uninittask</param>
         public void StopTask(TaskInfo task, bool uninit = true)
         {
+            ScreenHelper.Instance.StopTask(task, uninit);
         }
 
         public void UninitTask(TaskInfo task)
         {
+            ScreenHelper.Instance.UninitTask(task);
         }
 
         /// <summary>
@@ -47,12 +53,24 @@ namespace BeToScreen
         /// </summary>
         public TaskInfo InitTask(string taskId, FunctionDeviceInitTaskMsg msg)
         {
+            var props = msg.props;
+            int type = Convert.ToInt32(props[Constant.PROP_TASK_TYPE]);
+            string ip = props[Constant.PROP_REMOTE_IP] as string;
+            int port = Convert.ToInt32(props[Constant.PROP_REMOTE_PORT]);
+            if (type >= 4)
+            {
+                return InitRemote(taskId, ip, port, type, Convert.ToInt32(props[Constant.PROP_WINDOW_STYLE]), Convert.ToInt32(props[Constant.PROP_IS_VISIBLE]), props[Constant.PROP_CAPTION] as string);
+            }
+            else if (type >= 0)
+            {
+                return InitCast(taskId, ip, port, type, Convert.ToInt32(props[Constant.PROP_AUDIO_TYPE]), Convert.ToInt32(props[Constant.PROP_MUTE]), Convert.ToInt32(props[Constant.PROP_VOLUME]), Convert.ToInt32(props[Constant.PROP_CTRL_BACK]), props[Constant.PROP_DEVICE_NAME] as string);
+            }
             return null;
         }
 
         public TaskInfo InitCast(string taskId, string ip, int port, int taskType, int audio, int mute, int volume, int offControl, String devName)
         {
-            return null;
+            return ScreenHelper.Instance.InitCast(taskId, ip, port, taskType, audio, mute, volume, offControl, devName);
         }
 
         /// <summary>
@@ -63,7 +81,7 @@ namespace BeToScreen
         /// <param name="port">发送方端口</param>
         public TaskInfo InitRemote(string taskId, string ip, int port, int taskType, int withFrame, int isVisible, string caption)
         {
-            return null;
+            return ScreenHelper.Instance.InitRemote(taskId, ip, port, taskType, withFrame, isVisible, caption);
         }
 
         /// <summary>
@@ -71,7 +89,7 @@ namespace BeToScreen
         /// </summary>
         public TaskInfo getTaskByActionId(long actionId)
         {
-            return null;
+            return allTask2Action.Values.FirstOrDefault(o => o.actionId == actionId);
         }
         #endregion
 
@@ -81,7 +99,7 @@ namespace BeToScreen
         /// </summary>
         public int EventCallback(int msgID, IntPtr msgData, int msgLeng)
         {
-            return 0;
+            return ScreenHelper.Instance.EventCallback(msgID, msgData, msgLeng);
         }
         #endregion
 
@@ -90,10 +108,12 @@ namespace BeToScreen
         {
             get
             {
-                return "";
+                return Setting.getInstance().GetStringFromConfigFile(Constant.CURRENTLANGUAGE) ?? Constant.DEFAULTLANGUARE;
             }
             set
             {
+                Setting.getInstance().SetValue(Constant.CURRENTLANGUAGE, value);
+                Setting.getInstance().SaveConfig();
             }
         }
 
@@ -102,7 +122,7 @@ namespace BeToScreen
         /// </summary>
         public static ResourceManager GetResourceMgr()
         {
-            return null;
+            return new ResourceManager($"BeToScreen.Lang.{CurrentLangure}", typeof(MainWindow).Assembly);
         }
 
         /// <summary>
@@ -110,7 +130,14 @@ namespace BeToScreen
         /// </summary>
         public static String GetString(string strID)
         {
-            return null;
+            try
+            {
+                return (resMgr ?? (resMgr = GetResourceMgr())).GetString(strID);
+            }
+            catch (MissingManifestResourceException)
+            {
+                return new ResourceManager($"BeToScreen.Lang.{Constant.DEFAULTLANGUARE}", typeof(MainWindow).Assembly).GetString(strID);
+            }
         }
 
         /// <summary>
@@ -118,6 +145,7 @@ namespace BeToScreen
         /// </summary>
         public static bool ReloadLanguage()
         {
+            resMgr = GetResourceMgr();
             return true;
         }
 

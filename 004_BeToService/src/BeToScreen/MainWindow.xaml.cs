@@ -7,13 +7,19 @@ using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Net.NetworkInformation;
 using System.Resources;
-using System.ServiceProcess;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
+using Newtonsoft.Json;
+using ZenleZoScreen;
 using static BeToScreen.ScrSdkWrapper;
+using static ZenleZo.Tools.Models.NonDefinition;
+using TaskInfo = ZenleZoScreen.Models.TaskInfo;
 using static BeToService.Model.BeToMatchedStream;
 
 namespace BeToScreen
@@ -51,11 +57,11 @@ namespace BeToScreen
                 }
             }
         }
-        public static MqttDevice MqttDev { get; }
-        public static int MqttPort { get; }
-        public static bool EnableDragWindow { get; }
+        public static MqttDevice MqttDev { get; } = new MqttDevice();
+        public static int MqttPort { get; } = PORT_TODO;
+        public static bool EnableDragWindow { get; } = true;
 
-        public static String ClientId { get; }
+        public static String ClientId { get; } = $"{Program.APP_EXE_NAME}_{Environment.ProcessId}";
 
         /// <summary>
         /// A field holds the delegate passed to native code, so the garbage collector does not
@@ -66,5 +72,66 @@ namespace BeToScreen
         public static System.Resources.ResourceManager resMgr;
 
         #endregion
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            ScreenHelper.Instance.Init(ClientId);
+            ScreenHelper.Instance.TaskMsgLogs += (s, e) => ShowToast((Definition.ToastType)e.type, e.content, e.duration);
+            PreviewWnd.Instance.indicator.EnableDragWindow = EnableDragWindow;
+            allTask2Action = ScreenHelper.Instance.allTask2Action;
+            MqttDev.SvrConnected += (s, e) => MqttDev.Subscribe(new Dictionary<string, int>
+            {
+                [Topics.TOPIC_BETO_FUNDEV_INIT_TASK] = 1,
+                [Topics.TOPIC_BETO_FUNDEV_START] = 1,
+                [Topics.TOPIC_BETO_FUNDEV_STOP] = 1,
+                [Topics.TOPIC_BETO_FUNDEV_UNINIT_TASK] = 1,
+                [Topics.TOPIC_BETO_EXEC_ENTRUST] = 1,
+            });
+            MqttDev.MsgReceived += (s, e) => Dispatcher.BeginInvoke(new Action(() => OnCommand(e.Topic, e.Payload)));
+            MqttDev.Connect("127.0.0.1", MqttPort, ClientId);
+        }
+
+        /// <summary>
+        /// Hands a bus command, named by the last segment of its topic, to its task method. The
+        /// payload is the gzip of the JSON message.
+        /// </summary>
+        public void OnCommand(string topic, byte[] payload)
+        {
+            string json = new StreamReader(new GZipStream(new MemoryStream(payload), CompressionMode.Decompress)).ReadToEnd();
+            switch (topic)
+            {
+                case Constant.CMD_INIT_TASK:
+                    var msg = JsonConvert.DeserializeObject<FunctionDeviceInitTaskMsg>(json);
+                    var task = InitTask(msg.matchedStream.getTaskId(), msg);
+                    var res = new FunctionDeviceInitTaskResMsg { uid = msg.uid, timeStamp = DateTimeOffset.Now.ToUnixTimeMilliseconds(), from = ClientId, to = msg.from, response_to_cmd = msg.cmd, taskId = task?.taskId };
+                    if (task == null)
+                    {
+                        res.SetError(Error.operation_failed);
+                    }
+                    else
+                    {
+                        allTask2Action[task.taskId] = task;
+                        if (task.taskType == TASKTYPE.TASK_SCREEN_CAST_EXTEND) PreviewWnd.Instance.SetTaskInfo(task);
+                    }
+                    MqttDev.Publish(Topics.TOPIC_BETO_FUNDEV_INIT_TASK_RES, res.ToJson());
+                    break;
+                case Constant.CMD_START:
+                case Constant.CMD_STOP:
+                case Constant.CMD_UNINIT_TASK:
+                    if (!allTask2Action.TryGetValue(JsonConvert.DeserializeObject<FunctionDeviceUninitTaskMsg>(json).taskId, out var t)) break;
+                    if (topic == Constant.CMD_START) StartTask(t);
+                    else if (topic == Constant.CMD_STOP) StopTask(t);
+                    else UninitTask(t);
+                    break;
+                case "exec_entrust":
+                    // entrustType names a public method of this window, paramJson is the JSON array of its arguments.
+                    var entrust = JsonConvert.DeserializeObject<BeToExecEntrustMsg>(json);
+                    var method = GetType().GetMethod(entrust.entrustType);
+                    var args = JArray.Parse(entrust.paramJson ?? "[]");
+                    method?.Invoke(this, method.GetParameters().Select((p, i) => i < args.Count ? args[i].ToObject(p.ParameterType) : p.DefaultValue).ToArray());
+                    break;
+            }
+        }
     }
 }
