@@ -1,10 +1,12 @@
 // Stand-in for the BeTo service process, which hosts the MQTT bus that BeToScreen joins and is not
-// part of this repository: a plain MQTT broker on 127.0.0.1, on MQTTnet.Server.
+// part of this repository: a plain MQTT broker on 127.0.0.1, on MQTTnet.Server, on the port that
+// BeToScreen's config.json names.
+using BeToService.Def;
+using MQTTnet.Protocol;
+using MQTTnet.Server;
 using System;
 using System.Net;
 using System.Threading.Tasks;
-using MQTTnet.Protocol;
-using MQTTnet.Server;
 
 namespace BeToServiceBroker
 {
@@ -30,9 +32,9 @@ namespace BeToServiceBroker
             return server;
         }
 
-        public static async Task Main(string[] args)
+        public static async Task Main()
         {
-            int port = int.Parse(args[0]);
+            int port = Setting.getInstance().GetInt(Constant.BETO_SERVICE_MQTT_PORT);
             await Start(port);
             Console.WriteLine($"BeTo service broker on 127.0.0.1:{port}");
             await Task.Delay(-1);

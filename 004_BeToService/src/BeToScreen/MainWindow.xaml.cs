@@ -58,7 +58,7 @@ namespace BeToScreen
             }
         }
         public static MqttDevice MqttDev { get; } = new MqttDevice();
-        public static int MqttPort { get; } = PORT_TODO;
+        public static int MqttPort { get; } = Setting.getInstance().GetInt(Constant.BETO_SERVICE_MQTT_PORT, Setting.getInstance().GetInt(Constant.BETO_CFG_LOCAL_MQTT_PORT));
         public static bool EnableDragWindow { get; } = true;
 
         public static String ClientId { get; } = $"{Program.APP_EXE_NAME}_{Environment.ProcessId}";
@@ -125,7 +125,8 @@ namespace BeToScreen
                     else UninitTask(t);
                     break;
                 case "exec_entrust":
-                    // entrustType names a public method of this window, paramJson is the JSON array of its arguments.
+                    // entrustType names a public method of this window, and paramJson holds the JSON
+                    // array of its arguments; missing trailing arguments take their defaults.
                     var entrust = JsonConvert.DeserializeObject<BeToExecEntrustMsg>(json);
                     var method = GetType().GetMethod(entrust.entrustType);
                     var args = JArray.Parse(entrust.paramJson ?? "[]");
