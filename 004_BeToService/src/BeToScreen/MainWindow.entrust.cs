@@ -6,9 +6,12 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Resources;
+using System.Runtime.InteropServices;
 using ZenleZoScreen;
+using ZenleZoScreen.Wnd;
 using static BeToScreen.ScrSdkWrapper;
 using static BeToService.Def.Definition;
+using static ZenleZo.Tools.Models.NonDefinition;
 using TaskInfo = ZenleZoScreen.Models.TaskInfo;
 
 namespace BeToScreen
@@ -99,6 +102,16 @@ namespace BeToScreen
         /// </summary>
         public int EventCallback(int msgID, IntPtr msgData, int msgLeng)
         {
+            // The SDK names the window of a remote-control task when the task is ready; it is shown
+            // in the receiver preview.
+            if (msgID == (int)ScreenMsgType.SCREEN_TASK_INIT)
+            {
+                StMsgNotify msg = Marshal.PtrToStructure<StMsgNotify>(msgData);
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (getTaskByActionId(msg.taskId)?.taskType == TASKTYPE.TASK_REMOTE_CONTROL) ReceiverPreviewWnd.Instance.ShowWnd((IntPtr)msg.hWnd);
+                }));
+            }
             return ScreenHelper.Instance.EventCallback(msgID, msgData, msgLeng);
         }
         #endregion

@@ -17,6 +17,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using Newtonsoft.Json;
 using ZenleZoScreen;
+using ZenleZoScreen.Wnd;
 using static BeToScreen.ScrSdkWrapper;
 using static ZenleZo.Tools.Models.NonDefinition;
 using TaskInfo = ZenleZoScreen.Models.TaskInfo;
@@ -76,9 +77,17 @@ namespace BeToScreen
         public MainWindow()
         {
             InitializeComponent();
+            // The SDK calls EventCallback, which hands each event on to ScreenHelper.
+            ScreenHelper.Instance.evtCallback = EventCallback;
             ScreenHelper.Instance.Init(ClientId);
             ScreenHelper.Instance.TaskMsgLogs += (s, e) => ShowToast((Definition.ToastType)e.type, e.content, e.duration);
+            ScreenHelper.Instance.TaskStoped += (s, e) =>
+            {
+                if (e.taskType == TASKTYPE.TASK_REMOTE_CONTROL) ReceiverPreviewWnd.Instance.HideWnd();
+            };
             PreviewWnd.Instance.indicator.EnableDragWindow = EnableDragWindow;
+            ReceiverPreviewWnd.Init();
+            ReceiverPreviewWnd.Instance.CloseScreenCast += (s, e) => ScreenHelper.Instance.StopAllTask();
             allTask2Action = ScreenHelper.Instance.allTask2Action;
             MqttDev.SvrConnected += (s, e) => MqttDev.Subscribe(new Dictionary<string, int>
             {
