@@ -19,9 +19,9 @@ using Newtonsoft.Json;
 using ZenleZoScreen;
 using ZenleZoScreen.Wnd;
 using static BeToScreen.ScrSdkWrapper;
+using static BeToService.Model.BeToMatchedStreamInfo;
 using static ZenleZo.Tools.Models.NonDefinition;
 using TaskInfo = ZenleZoScreen.Models.TaskInfo;
-using static BeToService.Model.BeToMatchedStream;
 
 namespace BeToScreen
 {
