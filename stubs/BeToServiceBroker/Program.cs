@@ -18,6 +18,7 @@ namespace BeToServiceBroker
             var options = factory.CreateServerOptionsBuilder()
                 .WithDefaultEndpoint()
                 .WithDefaultEndpointBoundIPAddress(IPAddress.Loopback)
+                .WithDefaultEndpointBoundIPV6Address(IPAddress.None)
                 .WithDefaultEndpointPort(port)
                 .Build();
             var server = factory.CreateMqttServer(options);

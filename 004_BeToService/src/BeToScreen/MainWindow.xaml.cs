@@ -105,7 +105,7 @@ namespace BeToScreen
         /// Hands a bus command, named by the last segment of its topic, to its task method. The
         /// payload is the gzip of the JSON message.
         /// </summary>
-        public void OnCommand(string topic, byte[] payload)
+        private void OnCommand(string topic, byte[] payload)
         {
             string json = new StreamReader(new GZipStream(new MemoryStream(payload), CompressionMode.Decompress)).ReadToEnd();
             switch (topic)

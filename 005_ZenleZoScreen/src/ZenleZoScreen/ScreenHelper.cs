@@ -450,7 +450,7 @@ namespace ZenleZoScreen
             }
         }
 
-        private void StopTask(TaskInfo task, bool uninit = true)
+        public void StopTask(TaskInfo task, bool uninit = true)
         {
             try
             {
@@ -535,7 +535,7 @@ namespace ZenleZoScreen
             }
             return null;
         }
-        private TaskInfo InitCast(string taskId, string ip, int port, int taskType,int audio, int mute, int volume, int offControl,string devName)
+        public TaskInfo InitCast(string taskId, string ip, int port, int taskType,int audio, int mute, int volume, int offControl,string devName)
         {
             try
             {
@@ -587,7 +587,7 @@ namespace ZenleZoScreen
             return null;
         }
 
-        private TaskInfo InitRemote(string taskId, string ip, int port,int taskType, int withFrame, int isVisible, string caption)
+        public TaskInfo InitRemote(string taskId, string ip, int port,int taskType, int withFrame, int isVisible, string caption)
         {
             try
             {
