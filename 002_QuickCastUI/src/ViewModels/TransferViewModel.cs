@@ -130,6 +130,8 @@ namespace QuickCastUI.ViewModels
 
             mEeventAggregator.GetEvent<SendFile>().Subscribe(SendFileEventExec);
             mEeventAggregator.GetEvent<StopSendFile>().Subscribe(StopSendFileEventExec);
+            // Started at once, so incoming files are accepted before anything is sent.
+            isFileTransferInit = FileTransferHelper.Instance.Init(deviceId, deviceName) == 0;
         }
 
         private void Instance_TaskStoped(object sender, ZenleZoScreen.Models.TaskChanged e)
@@ -463,8 +465,8 @@ namespace QuickCastUI.ViewModels
         }
 
         /// <summary>
-        /// The library is initialised once, on the first send, with this machine's MAC-derived id
-        /// and user name. If initialisation fails, the flag stays false and the next send tries
+        /// The library is initialised with this machine's MAC-derived id and user name when the
+        /// page is created. If initialisation failed, the flag stays false and each send tries
         /// again.
         /// </summary>
         private void SendFileEventExec(SendFileEventModel model)

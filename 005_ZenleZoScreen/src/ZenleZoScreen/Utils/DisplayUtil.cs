@@ -24,6 +24,8 @@ namespace ZenleZoScreen.Utils
             public string DeviceKey;
         }
 
+        private const int DISPLAY_DEVICE_ATTACHED_TO_DESKTOP = 1;
+
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         private static extern bool EnumDisplayDevices(string lpDevice, uint iDevNum, ref DISPLAY_DEVICE lpDisplayDevice, uint dwFlags);
 
@@ -33,14 +35,15 @@ namespace ZenleZoScreen.Utils
         }
 
         /// <summary>
-        /// The \\.\DISPLAYn of the display whose adapter or monitor is named monitorName, or ""
-        /// when there is none.
+        /// The \\.\DISPLAYn of the attached display whose adapter or monitor is named monitorName,
+        /// or "" when there is none.
         /// </summary>
         public static string DeviceName2DisplayName(string monitorName)
         {
             var adapter = new DISPLAY_DEVICE { cb = Marshal.SizeOf<DISPLAY_DEVICE>() };
             for (uint i = 0; EnumDisplayDevices(null, i, ref adapter, 0); i++)
             {
+                if ((adapter.StateFlags & DISPLAY_DEVICE_ATTACHED_TO_DESKTOP) == 0) continue;
                 if (adapter.DeviceString == monitorName) return adapter.DeviceName;
                 var monitor = new DISPLAY_DEVICE { cb = Marshal.SizeOf<DISPLAY_DEVICE>() };
                 for (uint j = 0; EnumDisplayDevices(adapter.DeviceName, j, ref monitor, 0); j++)

@@ -43,6 +43,8 @@ namespace ZenleZoScreen.Wnd
             // InitCast hands HWND to the SDK before the preview is ever shown.
             new WindowInteropHelper(curWnd).EnsureHandle();
             curWnd.LocationChanged += (s, e) => curWnd.indicator.SyncPosition();
+            // A closed window can't be shown again; the cast is ended from the indicator.
+            curWnd.Closing += (s, e) => e.Cancel = true;
         }
 
         /// <summary>
