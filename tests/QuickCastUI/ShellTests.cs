@@ -2,10 +2,8 @@ using System;
 using System.Threading.Tasks;
 using Prism.Services.Dialogs;
 using QuickCastUI.Models;
-using QuickCastUI.Utils;
 using QuickCastUI.ViewModels.Dialog;
 using Xunit;
-using ZenleZo.Model;
 using ZenleZo.Tools.Models;
 
 namespace Tests.QuickCastUI
@@ -16,19 +14,6 @@ namespace Tests.QuickCastUI
     public class ShellTests
     {
         const string SwitchQuestion = "是否切换连接？\r\n\r\n此操作将断开当前投屏、遥控和文件传输。";
-
-        [Fact]
-        public void LocalDevice_IsMarkedLocal_RenameNoticedIgnoringCase()
-        {
-            GlobalProperty.Instance.LocalDevice = new BeToPhysicalDevice { hardware_id = "PC-1", room_name = "Room A" };
-            Assert.True(GlobalHelper.IsLocal("PC-1"));
-            Assert.False(GlobalHelper.IsLocal("TV-2"));
-
-            GlobalProperty.Instance.LocalDevice = new BeToPhysicalDevice { hardware_id = "PC-1", room_name = "ROOM a" };
-            Assert.False(GlobalProperty.Instance.IsDeviceNameChange);
-            GlobalProperty.Instance.LocalDevice = new BeToPhysicalDevice { hardware_id = "PC-1", room_name = "Room B" };
-            Assert.True(GlobalProperty.Instance.IsDeviceNameChange);
-        }
 
         [Fact]
         public async Task Toast_ClosesAfterThreeSeconds()

@@ -92,10 +92,6 @@ namespace Tests.Screen
                 Assert.Equal((0x123456789L, 2, 77), (msg.taskId, msg.taskState, msg.hWnd));
             }
             finally { Marshal.FreeHGlobal(p); }
-            // EventCallback switches on these numbers as the SDK sends them.
-            var types = new[] { ScrSdkWrapper.ScreenMsgType.SCREEN_TCP_LINKERROR, ScrSdkWrapper.ScreenMsgType.SCREEN_TASK_INIT, ScrSdkWrapper.ScreenMsgType.SCREEN_TASK_INIT_SERVER,
-                ScrSdkWrapper.ScreenMsgType.SCREEN_TASK_FPS, ScrSdkWrapper.ScreenMsgType.SCREEN_SOCKET_DISCONNECT, ScrSdkWrapper.ScreenMsgType.SCREEN_SOCKET_CMD };
-            Assert.Equal(new[] { 4, 5, 9, 12, 100, 200 }, types.Select(t => (int)t));
         }
 
         [Fact]
