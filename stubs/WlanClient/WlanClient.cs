@@ -64,19 +64,11 @@ namespace WlanClient
     public static class WlanMgr
     {
         /// <summary>
-        /// The first Wi-Fi interface that is connected, or null when none is (or the machine has no WLAN service).
+        /// The first Wi-Fi interface that is connected, or null when none is.
         /// </summary>
         public static WlanInterface GetCurrentWifiConnectionUsedAdpater()
         {
-            IntPtr client;
-            try
-            {
-                client = OpenClient();
-            }
-            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException || ex is System.ComponentModel.Win32Exception)
-            {
-                return null;
-            }
+            IntPtr client = OpenClient();
             try
             {
                 Check(WlanApi.WlanEnumInterfaces(client, IntPtr.Zero, out IntPtr list));

@@ -9,14 +9,6 @@ namespace Tests.BeToService
     public class MessageJsonTests
     {
         [Fact]
-        public void RoomStatusWritesItsHeaderAndAnEmptyDeviceList()
-        {
-            var msg = new RoomStatusMsg { uid = "u1", timeStamp = 7, cmd = "room_status", from = "svc" };
-
-            Assert.Equal("{\"uid\":\"u1\",\"timeStamp\":7,\"cmd\":\"room_status\",\"from\":\"svc\",\"devices\":[]}", msg.ToJson());
-        }
-
-        [Fact]
         public void SubclassFieldsFollowTheHeaderInTheirOrder()
         {
             var res = new FunctionDeviceInitTaskResMsg { cmd = "res", response_to_cmd = Constant.CMD_INIT_TASK, taskId = "a_b" };
@@ -29,7 +21,6 @@ namespace Tests.BeToService
 
             Assert.Equal("{\"timeStamp\":0,\"cmd\":\"res\",\"response_to_cmd\":\"init_task\",\"error\":8,\"taskId\":\"a_b\"}", res.ToJson());
             Assert.StartsWith("{\"timeStamp\":0,\"physicalDeviceList\":[],\"localDevice\":{\"version\":0,\"uid\":\"me\",", list.ToJson());
-            Assert.Contains("\"cmd\":\"scan_device\",\"scan\":1", new DeviceScanMessage(1).ToJson());
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Buffers;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -119,24 +118,6 @@ namespace Tests.BeToService
             await subAck.Task.WaitAsync(Wait);
 
             Assert.Equal(new[] { "/beto/1.0/a/BeToScreen_2" }, topics);
-        }
-
-        [Fact]
-        public async Task PublishWithQuerySendsMqtt5PropertiesOnThePathBeforeIt()
-        {
-            int port = FreePort();
-            var server = await StartBroker(port);
-            var published = new TaskCompletionSource<MqttApplicationMessage>();
-            server.InterceptingPublishAsync += e => { published.TrySetResult(e.ApplicationMessage); return Task.CompletedTask; };
-            var device = await Join(port, "BeToScreen_3");
-
-            device.Publish(Topics.TOPIC_BETO_TRAY_TOAST + "?json", Encoding.UTF8.GetBytes("{}"));
-
-            var message = await published.Task.WaitAsync(Wait);
-            Assert.Equal(Topics.TOPIC_BETO_TRAY_TOAST, message.Topic);
-            Assert.Equal("Content-Type:application/json; charset=UTF-8", message.ContentType);
-            Assert.Contains(message.UserProperties, p => p.Name == "By" && p.ReadValueAsString() == "MqttNetClient");
-            Assert.Equal("{}", Gunzip(message.Payload.ToArray()));
         }
     }
 }

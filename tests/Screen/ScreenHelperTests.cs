@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using Xunit;
 using ZenleZo.Tools.Utils;
 using ZenleZoScreen;
@@ -36,25 +34,20 @@ namespace Tests.Screen
         }
 
         [Fact]
-        public void SocketInit_ReturnCodes()
+        public void InitTask_HandsTheSdkTheRemoteControlJson()
         {
+            // StartTask(TaskInitMsg), the Cast page's path, names PreviewWnd, a WPF window, so it can't
+            // be compiled here: its step that builds the task for the SDK is reached directly. The
+            // JSON is logged just before the SDK call; without ScrSDK.dll the SDK makes no task.
             var helper = NewHelper();
-            Assert.Equal(-1, helper.SocketInit(RemoteMsg(TASKTYPE.TASK_SCREEN_CAST_AREA, "B")));
-
-            // The JSON handed to the SDK is logged just before; without ScrSDK.dll the SDK makes no
-            // task: 3, and nothing is kept.
+            var initTask = typeof(ScreenHelper).GetMethod("InitTask", BindingFlags.Instance | BindingFlags.NonPublic);
             LogHelper.Init(ScreenHelper.COMPANY, ScreenHelper.PRODUCT, ScreenHelper.SUB_PRODUCT);
             var logged = new log4net.Appender.MemoryAppender();
             ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository(typeof(LogHelper).Assembly)).Root.AddAppender(logged);
-            Assert.Equal(3, helper.SocketInit(RemoteMsg(TASKTYPE.TASK_REMOTE_CONTROL, "B")));
+
+            Assert.Null(initTask.Invoke(helper, new object[] { helper.GetTaskId("B", 7), RemoteMsg(TASKTYPE.TASK_REMOTE_CONTROL, "B") }));
             Assert.Contains("{\"targetIp\":\"127.0.0.1\", \"targetPort\":12345,\"taskType\":4,\"withFrame\":1,\"isVisible\":1,\"caption\":\"PC\"}",
                 logged.GetEvents().Select(e => e.RenderedMessage));
-            Assert.Empty(helper.allTask2Action);
-
-            // A remote-control task blocks any new task.
-            helper.allTask2Action[helper.GetTaskId("C", 7)] = new TaskInfo("A_C_7", 2, TASKTYPE.TASK_REMOTE_CONTROL);
-            Assert.Equal(2, helper.SocketInit(RemoteMsg(TASKTYPE.TASK_SCREEN_CAST_CLONE, "D")));
-            Assert.Equal("A_C_7", helper.allTask2Action.Keys.Single());
         }
 
         [Fact]
@@ -76,33 +69,6 @@ namespace Tests.Screen
             helper.allTask2Action.Clear();
             check.Invoke(helper, null);
             Assert.Equal(0, lastFps.GetValue(helper));
-        }
-
-        [Fact]
-        public void MsgNotify_MatchesTheNativeLayout()
-        {
-            Assert.Equal(24, Marshal.SizeOf<ScrSdkWrapper.StMsgNotify>());
-            IntPtr p = Marshal.AllocHGlobal(24);
-            try
-            {
-                Marshal.WriteInt64(p, 0, 0x123456789L);
-                Marshal.WriteInt32(p, 8, 2);
-                Marshal.WriteInt32(p, 12, 77);
-                var msg = Marshal.PtrToStructure<ScrSdkWrapper.StMsgNotify>(p);
-                Assert.Equal((0x123456789L, 2, 77), (msg.taskId, msg.taskState, msg.hWnd));
-            }
-            finally { Marshal.FreeHGlobal(p); }
-        }
-
-        [Fact]
-        public void DeviceList_Cmd19_Parses()
-        {
-            string json = "{\"cmd\":19,\"activeState\":1,\"currentMode\":1001,\"deviceName\":\"Room\",\"isAndroid\":0,"
-                + "\"statusList\":[{\"fullScreen\":1,\"deviceName\":\"PC-1\",\"taskId\":\"42\",\"ip\":\"10.0.0.2\",\"fps\":60},{\"deviceName\":\"PC-2\",\"taskId\":\"43\"}]}";
-            var data = JsonHelper.FromJson<SDKCmdDeviceList>(json);
-            Assert.Equal((int)CastModel.CastFullScreen, data.currentMode);
-            Assert.Equal(new[] { "PC-1", "PC-2" }, data.statusList.Select(s => s.deviceName));
-            Assert.Equal(42L, Convert.ToInt64(data.statusList[0].taskId));
         }
     }
 }

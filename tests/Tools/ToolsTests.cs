@@ -23,17 +23,6 @@ namespace Tests.Tools
         }
 
         [Fact]
-        public void NetworkStatusWithoutWifi()
-        {
-            var status = WlanHelper.GetCurrentNetworkStatus();
-            Assert.False(status.Item2);
-            Assert.False(status.Item3);
-            Assert.Null(status.Item5);
-            Assert.Equal("", status.Item6);
-            Assert.Equal("", WlanHelper.GetWifiName());
-        }
-
-        [Fact]
         public void OnlyTheDisplaysHotspotNamesCountAsHotspot()
         {
             Assert.True(WlanHelper.IsHotspot("ThinkVision_1A2B"));

@@ -217,7 +217,7 @@ namespace ZenleZo.Bluetooth
 
 
 
-                    if (!string.IsNullOrWhiteSpace(ip) && ip.Split(".", StringSplitOptions.RemoveEmptyEntries).Length == 4)
+                    if (!string.IsNullOrWhiteSpace(ip))
                     {
                         // Each octet must parse as 0-255, or Convert.ToByte throws and the whole
                         // refresh is abandoned.

@@ -211,11 +211,6 @@ namespace QuickCastUI.Models
                     break;
 
                 case TaskState.TransferCancel:
-                    TaskStateMsg = "传输被取消";
-                    TaskStateVisibility = Visibility.Visible;
-                    ProgressBarVisibility = Visibility.Collapsed;
-                    TransferRateVisibility = Visibility.Collapsed;
-                    Progress = 100;
                     break;
 
                 //发送完成
@@ -237,19 +232,9 @@ namespace QuickCastUI.Models
                     break;
 
                 case TaskState.Oversized:
-                    TaskStateMsg = "文件过大，对方拒绝接收";
-                    TaskStateVisibility = Visibility.Visible;
-                    ProgressBarVisibility = Visibility.Collapsed;
-                    TransferRateVisibility = Visibility.Collapsed;
-                    Progress = 100;
                     break;
 
                 case TaskState.TransferNoFile:
-                    TaskStateMsg = "文件不存在";
-                    TaskStateVisibility = Visibility.Visible;
-                    ProgressBarVisibility = Visibility.Collapsed;
-                    TransferRateVisibility = Visibility.Collapsed;
-                    Progress = 100;
                     break;
 
                 //对方出错，任务终止

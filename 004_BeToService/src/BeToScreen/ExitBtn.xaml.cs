@@ -8,14 +8,5 @@ namespace BeToScreen
     /// </summary>
     public partial class ExitBtn : Window
     {
-        public ExitBtn()
-        {
-            InitializeComponent();
-        }
-
-        private void Exit_Click(object sender, RoutedEventArgs e)
-        {
-            Close();
-        }
     }
 }

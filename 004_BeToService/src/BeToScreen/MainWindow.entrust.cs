@@ -24,7 +24,16 @@ namespace BeToScreen
         /// </summary>
         public void ShowToast(ToastType type, string content, int duration = 6)
         {
-            MqttDev.Publish(Topics.TOPIC_BETO_TRAY_TOAST, new TrayToastMsg { timeStamp = DateTimeOffset.Now.ToUnixTimeMilliseconds(), from = ClientId, type = type, caption = Program.SUB_PRODUCT, content = content, duration = duration }.ToJson());
+            var msg = new TrayToastMsg
+            {
+                timeStamp = DateTimeOffset.Now.ToUnixTimeMilliseconds(),
+                from = ClientId,
+                type = type,
+                caption = Program.SUB_PRODUCT,
+                content = content,
+                duration = duration
+            };
+            MqttDev.Publish(Topics.TOPIC_BETO_TRAY_TOAST, msg.ToJson());
         }
         #endregion
         #region 任务流程
@@ -62,11 +71,19 @@ namespace BeToScreen
             int port = Convert.ToInt32(props[Constant.PROP_REMOTE_PORT]);
             if (type >= 4)
             {
-                return InitRemote(taskId, ip, port, type, Convert.ToInt32(props[Constant.PROP_WINDOW_STYLE]), Convert.ToInt32(props[Constant.PROP_IS_VISIBLE]), props[Constant.PROP_CAPTION] as string);
+                return InitRemote(taskId, ip, port, type,
+                    Convert.ToInt32(props[Constant.PROP_WINDOW_STYLE]),
+                    Convert.ToInt32(props[Constant.PROP_IS_VISIBLE]),
+                    props[Constant.PROP_CAPTION] as string);
             }
             else if (type >= 0)
             {
-                return InitCast(taskId, ip, port, type, Convert.ToInt32(props[Constant.PROP_AUDIO_TYPE]), Convert.ToInt32(props[Constant.PROP_MUTE]), Convert.ToInt32(props[Constant.PROP_VOLUME]), Convert.ToInt32(props[Constant.PROP_CTRL_BACK]), props[Constant.PROP_DEVICE_NAME] as string);
+                return InitCast(taskId, ip, port, type,
+                    Convert.ToInt32(props[Constant.PROP_AUDIO_TYPE]),
+                    Convert.ToInt32(props[Constant.PROP_MUTE]),
+                    Convert.ToInt32(props[Constant.PROP_VOLUME]),
+                    Convert.ToInt32(props[Constant.PROP_CTRL_BACK]),
+                    props[Constant.PROP_DEVICE_NAME] as string);
             }
             return null;
         }

@@ -59,7 +59,9 @@ namespace BeToScreen
             }
         }
         public static MqttDevice MqttDev { get; } = new MqttDevice();
-        public static int MqttPort { get; } = Setting.getInstance().GetInt(Constant.BETO_SERVICE_MQTT_PORT, Setting.getInstance().GetInt(Constant.BETO_CFG_LOCAL_MQTT_PORT));
+        public static int MqttPort { get; } = Setting.getInstance().GetInt(
+            Constant.BETO_SERVICE_MQTT_PORT,
+            Setting.getInstance().GetInt(Constant.BETO_CFG_LOCAL_MQTT_PORT));
         public static bool EnableDragWindow { get; } = true;
 
         public static String ClientId { get; } = $"{Program.APP_EXE_NAME}_{Environment.ProcessId}";
@@ -78,7 +80,8 @@ namespace BeToScreen
         {
             InitializeComponent();
             // The SDK calls EventCallback, which hands each event on to ScreenHelper.
-            ScreenHelper.Instance.evtCallback = EventCallback;
+            evtCallback = EventCallback;
+            ScreenHelper.Instance.evtCallback = evtCallback.Invoke;
             ScreenHelper.Instance.Init(ClientId);
             ScreenHelper.Instance.TaskMsgLogs += (s, e) => ShowToast((Definition.ToastType)e.type, e.content, e.duration);
             ScreenHelper.Instance.TaskStoped += (s, e) =>
@@ -113,7 +116,15 @@ namespace BeToScreen
                 case Constant.CMD_INIT_TASK:
                     var msg = JsonConvert.DeserializeObject<FunctionDeviceInitTaskMsg>(json);
                     var task = InitTask(msg.matchedStream.getTaskId(), msg);
-                    var res = new FunctionDeviceInitTaskResMsg { uid = msg.uid, timeStamp = DateTimeOffset.Now.ToUnixTimeMilliseconds(), from = ClientId, to = msg.from, response_to_cmd = msg.cmd, taskId = task?.taskId };
+                    var res = new FunctionDeviceInitTaskResMsg
+                    {
+                        uid = msg.uid,
+                        timeStamp = DateTimeOffset.Now.ToUnixTimeMilliseconds(),
+                        from = ClientId,
+                        to = msg.from,
+                        response_to_cmd = msg.cmd,
+                        taskId = task?.taskId
+                    };
                     if (task == null)
                     {
                         res.SetError(Error.operation_failed);
@@ -139,7 +150,9 @@ namespace BeToScreen
                     var entrust = JsonConvert.DeserializeObject<BeToExecEntrustMsg>(json);
                     var method = GetType().GetMethod(entrust.entrustType);
                     var args = JArray.Parse(entrust.paramJson ?? "[]");
-                    method?.Invoke(this, method.GetParameters().Select((p, i) => i < args.Count ? args[i].ToObject(p.ParameterType) : p.DefaultValue).ToArray());
+                    method?.Invoke(this, method.GetParameters()
+                        .Select((p, i) => i < args.Count ? args[i].ToObject(p.ParameterType) : p.DefaultValue)
+                        .ToArray());
                     break;
             }
         }
