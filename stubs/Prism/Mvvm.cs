@@ -1,7 +1,10 @@
 // Stand-in for Prism's Prism.Mvvm (Prism.Core 8): the view to view-model map that QuickCastUI fills
-// and the dialog service reads; view models are built by the container.
+// and the dialog service reads, view models being built by the container; and the change
+// notification base that QuickCastUI's LanguageT raises its indexer's change through.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace Prism.Mvvm
 {
@@ -22,6 +25,16 @@ namespace Prism.Mvvm
         internal static object CreateViewModel(object view)
         {
             return mViewModels.TryGetValue(view.GetType(), out Type vm) ? DefaultViewModelFactory(vm) : null;
+        }
+    }
+
+    public abstract class BindableBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -8,9 +8,8 @@ using ZenleZo.Tools.Models;
 
 namespace Tests.QuickCastUI
 {
-    // The windows, the tray icon and the shell view model need WPF, and LanguageT's ResourceManager
-    // reads this assembly's attributes (ThemeInfo is WPF's); these tests reach the logic of the
-    // start, shell and close jobs that runs without them.
+    // The windows, the tray icon and the shell view model need WPF; these tests reach the logic of
+    // the start, shell and close jobs that runs without them.
     public class ShellTests
     {
         const string SwitchQuestion = "是否切换连接？\r\n\r\n此操作将断开当前投屏、遥控和文件传输。";

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Resources;
+using Prism.Mvvm;
 using ZenleZo.Model;
 using ZenleZo.Tools.Models;
 
@@ -7,9 +8,9 @@ namespace QuickCastUI.Localization
 {
     /// <summary>
     /// 界面语言：当前语言保存在设置中，字符串取自该语言的资源（LanguageT.resx 为中文，LanguageT.en-US.resx 为英文），
-    /// 资源中没有的键原样返回
+    /// 资源中没有的键原样返回；界面以索引器 [键] 绑定，切换语言时随之更新
     /// </summary>
-    public class LanguageT
+    public class LanguageT : BindableBase
     {
         public static LanguageT Instance { get; } = new LanguageT();
 
@@ -30,7 +31,10 @@ namespace QuickCastUI.Localization
         public void SetCurrentLanguageResource(LanguageEnum language)
         {
             Setting.Instance.SetValue(Constant.CURRENTLANGUAGE, language == LanguageEnum.zh_cn ? "zh-CN" : "en-US");
+            RaisePropertyChanged("Item[]");
         }
+
+        public string this[string key] => GetString(key);
 
         public string GetString(string key)
         {
