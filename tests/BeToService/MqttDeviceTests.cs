@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using BeToService.Mqtt;
-using MQTTnet;
 using MQTTnet.Packets;
 using MQTTnet.Server;
 using Xunit;
