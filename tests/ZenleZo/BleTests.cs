@@ -49,7 +49,7 @@ namespace Tests.ZenleZo
             {
                 ZenleZoOnLinux.Set(publisher, "ipInAdvertisement", "192.0.2.5");
                 ZenleZoOnLinux.Set(publisher, "portInAdvertisement", 30001);
-                ZenleZoOnLinux.Set(publisher, "roomNameInAdvertisement", "ROOM 7");
+                ZenleZoOnLinux.Set(publisher, "roomNameInAdvertisement", "Room 7");
                 Services.LocalDevice.hotspot_ip = "192.0.2.99";
                 Assert.False(publisher.NeedResetAdvertisement());
 

@@ -337,9 +337,10 @@ namespace ZenleZo.Bluetooth
                 // cut name and a reset is requested on every check.
                 var realTime = $"BeTo|{deviceId}|{ip}|{port}|{roomName}";
 
-                // The comparison ignores case; the hotspot ip is not part of it, so a change there
-                // alone does not trigger a reset.
-                if (string.Compare(cached, realTime, true) == 0)
+                // The comparison is case-sensitive, so a room name changed only in case is sent
+                // again; the hotspot ip is not part of it, so a change there alone does not
+                // trigger a reset.
+                if (string.Compare(cached, realTime, false) == 0)
                 {
                     LogHelper.Debug($"{MethodBase.GetCurrentMethod().Name}: 无需重置广播内容");
                     return false;
@@ -432,6 +433,10 @@ namespace ZenleZo.Bluetooth
             }
 
             LogHelper.Debug("启动BLE Publisher");
+
+            // Stop cleared the advertisement, so it is built again before publishing.
+            if (this.blePublisher.Advertisement.ManufacturerData.Count == 0)
+                this.RefreshAdvertisement();
 
             //重新启动
             this.blePublisher.StatusChanged -= this.BlePublisher_StatusChanged;

@@ -387,8 +387,9 @@ namespace ZenleZo.Bluetooth
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogHelper.Debug(ex.Message);
             }
         }
 

@@ -21,8 +21,7 @@ namespace ZenleZo.Model
         }
 
         /// <summary>
-        /// Returns false when the id is already present; the check and the add are two steps, so a
-        /// racing caller can still lose the TryAdd silently.
+        /// Returns false when the id is already present, also when a racing caller added it first.
         /// </summary>
         public static bool AddDevice(BeToPhysicalDevice dev)
         {
@@ -31,8 +30,7 @@ namespace ZenleZo.Model
                 return false;
             }
 
-            DeviceVms.TryAdd(dev.hardware_id, dev);
-            return true;
+            return DeviceVms.TryAdd(dev.hardware_id, dev);
         }
 
         public static BeToPhysicalDevice AddOrUpdateDevice(BeToPhysicalDevice dev)
@@ -53,11 +51,11 @@ namespace ZenleZo.Model
         /// </summary>
         public static void UpdateProp(DevicePropChangedMsg msg)
         {
-            if (DeviceVms.ContainsKey(msg.physical_device_id))
+            if (DeviceVms.TryGetValue(msg.physical_device_id, out var dev))
             {
                 if (msg.props.ContainsKey("room_name"))
                 {
-                    DeviceVms[msg.physical_device_id].room_name = msg.props["room_name"].ToString();
+                    dev.room_name = msg.props["room_name"].ToString();
                 }
             }
         }
