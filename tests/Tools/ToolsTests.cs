@@ -23,6 +23,12 @@ namespace Tests.Tools
         }
 
         [Fact]
+        public void AnUnsignedFileFailsTheSignatureCheck()
+        {
+            Assert.False(DigiCert.IsValidDigiCert(typeof(ToolsTests).Assembly.Location));
+        }
+
+        [Fact]
         public void OnlyTheDisplaysHotspotNamesCountAsHotspot()
         {
             Assert.True(WlanHelper.IsHotspot("ThinkVision_1A2B"));

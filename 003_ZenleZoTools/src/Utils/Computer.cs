@@ -446,11 +446,12 @@ namespace ZenleZo.Tools.Utils
 			// The cache only counts as filled once entries exist, so an empty result re-runs the
 			// scan on every call.
 			if (DriverInfo.Count > 0 && useCache) return DriverInfo;
-			// The scan runs in the background and is not awaited; the first call returns the
-			// shared list while it is still empty or being filled, and callers enumerating it
-			// concurrently may see it change.
-			Task.Factory.StartNew(() =>
+			// The scan runs on a pool thread and is waited for. It fills a list of its own, which
+			// then replaces the cached one, so a list handed out is never changed and a rescan
+			// does not add drivers twice.
+			return Task.Factory.StartNew(() =>
 			{
+				var driverInfo = new List<Dictionary<string, object>>();
 				var dicEnity = new Dictionary<string, object>();
 				dicEnity["DeviceID"] = "";
 				dicEnity["DeviceName"] = "";
@@ -469,9 +470,8 @@ namespace ZenleZo.Tools.Utils
 				dicEnity2["Status"] = "";
 				var entitys2 = Computer.GetInfos("Win32_PnPEntity", dicEnity2);
 				var names = new List<string>();
-				// GetInfos may return null for either class, which throws here inside the
-				// unobserved task and leaves DriverInfo empty.
-				foreach (var entity in entitys)
+				// GetInfos may return null for either class; no driver is then listed.
+				foreach (var entity in entitys ?? new List<Dictionary<string, object>>())
 				{
                     try
                     {
@@ -489,7 +489,7 @@ namespace ZenleZo.Tools.Utils
 						entity["Name"] = xx["Name"];
 						entity["Description"] = xx["Description"];
 						entity["Status"] = xx["Status"];
-						DriverInfo.Add(entity);
+						driverInfo.Add(entity);
 						if (names.Contains(className) == false)
 							names.Add(className);
 					}
@@ -498,9 +498,9 @@ namespace ZenleZo.Tools.Utils
 
                     }
 				}
-				return DriverInfo;
-			});
-			return DriverInfo;
+				DriverInfo = driverInfo;
+				return driverInfo;
+			}).Result;
 		}
 		public static string GetNameOfClassGuid(string classGuid)
 		{
@@ -610,9 +610,8 @@ namespace ZenleZo.Tools.Utils
 				Process[] processesByName = Process.GetProcessesByName("winlogon");
 				if (processesByName.Length != 0)
 				{
-					// Boot time is estimated as now minus the 32-bit tick count, which wraps after
-					// about 24.9 days of uptime and then gives a wrong base.
-					DateTime t = DateTime.Now.AddMilliseconds((double)(-Environment.TickCount));
+					// Boot time is estimated as now minus the 64-bit tick count, which does not wrap.
+					DateTime t = DateTime.Now.AddMilliseconds((double)(-Environment.TickCount64));
 					// The result is the number of seconds between boot and winlogon's start;
 					// reading another process's StartTime can throw, and 0 is then returned.
 					TimeSpan timeSpan = processesByName[0].StartTime - t;
@@ -733,8 +732,8 @@ namespace ZenleZo.Tools.Utils
 			try
 			{
 				string result = "";
-				ManagementClass managementClass = new ManagementClass("Win32_NetworkAdapterConfiguration");
-				ManagementObjectCollection instances = managementClass.GetInstances();
+				using ManagementClass managementClass = new ManagementClass("Win32_NetworkAdapterConfiguration");
+				using ManagementObjectCollection instances = managementClass.GetInstances();
 				foreach (ManagementObject managementObject in instances)
 				{
 					// Only the first adapter with IP enabled is used, and only its first address.
@@ -787,9 +786,9 @@ namespace ZenleZo.Tools.Utils
 						var partitionWql = $"Associators of {{Win32_DiskDrive.DeviceID='{ deviceId }'}} where AssocClass=Win32_DiskDriveToDiskPartition";
 						var partitions = SelectInfos(partitionWql, dicProb2);
 						item["LogicalDisk"] = new List<Dictionary<string, object>>();
-						// SelectInfos returns null on failure, which throws here and ends the
-						// whole scan through the outer catch.
-						foreach (var partition in partitions)
+						// SelectInfos returns null on failure; that disk or partition is then kept
+						// without the logical disks it could not read.
+						foreach (var partition in partitions ?? new List<Dictionary<string, object>>())
 						{
 							var dicProb3 = new Dictionary<string, object>();
 							dicProb3["Name"] = ""; //扇区名称
@@ -800,7 +799,7 @@ namespace ZenleZo.Tools.Utils
 							dicProb3["FreeSpace"] = 0UL;
 							var logicalDiskWql = string.Format("Associators of {{Win32_DiskPartition.DeviceID='{0}'}} WHERE AssocClass=Win32_LogicalDiskToPartition", partition["DeviceID"]);
 							var logicalDisks = SelectInfos(logicalDiskWql, dicProb3);
-							if (logicalDisks.Count == 0)
+							if (logicalDisks == null || logicalDisks.Count == 0)
 								continue;
 							foreach (var disk in logicalDisks)
 							{
@@ -1018,8 +1017,8 @@ namespace ZenleZo.Tools.Utils
 						continue;
 					//获取显示器分辨率
 					var res = MonitorHelper.GetDesktopResolution();
-					item["CurrentHorizontalResolution"] = res.Width;
-					item["CurrentVerticalResolution"] = res.Height;
+					curDic["CurrentHorizontalResolution"] = res.Width;
+					curDic["CurrentVerticalResolution"] = res.Height;
 				}
 			}
 			return curDic;

@@ -12,11 +12,11 @@ namespace ZenleZo.Tools.Utils
         /// Queries the local MSFT_NetAdapter WMI class; Virtual=False keeps only physical adapters.
         /// </summary>
         public static void GetPhysicsNetworkAdapterInfo() {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher(
             @"\\.\ROOT\StandardCimv2",
             "SELECT * FROM MSFT_NetAdapter WHERE Virtual=False");
 
-            var queryCollection = searcher.Get();
+            using var queryCollection = searcher.Get();
 
             foreach (ManagementObject mo in queryCollection)
             {
@@ -36,7 +36,7 @@ namespace ZenleZo.Tools.Utils
 
             bool pingable = false;
             int remainingRetry = retry;
-            Ping pinger = new Ping();
+            using Ping pinger = new Ping();
             PingOptions options = new PingOptions();
             options.DontFragment = true;
             string data = "aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa";

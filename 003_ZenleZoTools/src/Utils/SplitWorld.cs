@@ -8,11 +8,11 @@ namespace ZenleZo.Tools.Utils {
             if (string.IsNullOrEmpty(str)) return 0;
             int CharLen = 0;
             var asciiEncoding = new ASCIIEncoding();
-            // ASCIIEncoding turns each non-ASCII char into '?' (63), which is then counted twice;
-            // "a中" gives 3.
+            // ASCIIEncoding turns each non-ASCII char into '?' (63), which is then counted twice
+            // unless the char was a real '?'; "a中" gives 3.
             byte[] byteArray = asciiEncoding.GetBytes(str);
             for (int i = 0; i <= byteArray.Length - 1; i++) {
-                if (byteArray[i] == 63) {
+                if (byteArray[i] == 63 && str[i] != '?') {
                     CharLen++;
                 }
                 CharLen++;
