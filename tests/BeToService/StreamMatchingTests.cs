@@ -48,6 +48,10 @@ namespace Tests.BeToService
             Assert.Equal("screen_player", matched.getTaskId());
             Assert.Equal("player", matched.getStreamIn("tv").Item2);
             Assert.Empty(tv.getMatchedStreams(pc));
+            // the direction asked for is that of this machine's stream: it sends in every pair
+            var unknown = Definition.BETO_FUNCTION_DEVICE_TYPE.unknown;
+            Assert.Equal("screen", Assert.Single(pc.getMatchedStreamsBySpecification(tv, unknown, Definition.BETO_DATA_DIRECTION.outbound)).output_stream_id);
+            Assert.Empty(pc.getMatchedStreamsBySpecification(tv, unknown, Definition.BETO_DATA_DIRECTION.inbound));
         }
 
         [Fact]
@@ -150,6 +154,10 @@ namespace Tests.BeToService
             Assert.Equal("1111", local.data_properties["Pin"]);
             Assert.False(local.update(Parse(string.Format(stream, "2222", "5000", "['10.0.0.1']"))));
             Assert.Equal("2222", local.data_properties["Pin"]);
+            // new IPs are a change, and the stream then compares equal to the one it was updated from
+            var moved = Parse(string.Format(stream, "2222", "5000", "['10.0.0.2']"));
+            Assert.True(local.update(moved));
+            Assert.True(local.compare(moved));
         }
     }
 }

@@ -94,9 +94,10 @@ namespace BeToService
         }
 
         /// <summary>
-        /// Opens an existing block when size is 0 and reads its size from the header, then creates
-        /// or attaches the block named "Global\{taskId}_{size}"; the header read and the name must
-        /// agree on size, or a different block results.
+        /// Opens an existing block when size is 0, reads its size from the header and closes it
+        /// again, then creates or attaches the block named "Global\{taskId}_{size}"; the header read
+        /// and the name must agree on size, or a different block results. When no block could be
+        /// opened, size stays 0.
         /// </summary>
         public static SharedData get(string taskId, long size = 0, bool isGlobal=true)
         {
@@ -111,10 +112,13 @@ namespace BeToService
                     open(dirPath, out pMem, out hMmf);
                 unsafe
                 {
-                    // The header is read as longs, and the sixth long (index 5) is taken as the
-                    // block size.
-                    long* buff = (long*)pMem;
-                    size = buff[5];
+                    // The header is six ints, and the sixth (index 5) is taken as the block size.
+                    if (IntPtr.Zero != pMem)
+                    {
+                        int* buff = (int*)pMem;
+                        size = buff[5];
+                        close(pMem, hMmf);
+                    }
                 }
             }
             // The size is part of the name, so task "t1" with size 1024 maps to "Global\t1_1024",

@@ -29,7 +29,7 @@ namespace BeToService.Def
         public static string LocalDB => Path.Combine(AppFolder, "etc", DB_NAME);
         /// <summary>
         /// Asks the native library to expand %BETO_HOME% into a 256-char buffer; falls back to a
-        /// fixed path when expansion fails and returns "" on any exception.
+        /// fixed path when expansion fails or the library can't be called.
         /// </summary>
         public static string AppFolder
         {
@@ -47,7 +47,7 @@ namespace BeToService.Def
                 }
                 catch (Exception ex)
                 {
-                    return "";
+                    return @"C:\appdata\local\BeTo\Service\";
                 }
             }
         }
@@ -70,7 +70,7 @@ namespace BeToService.Def
                 }
                 catch (Exception ex)
                 {
-                    return "";
+                    return @"C:\appdata\local\BeTo\Temp\";
                 }
             }
         }

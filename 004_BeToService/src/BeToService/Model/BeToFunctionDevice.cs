@@ -95,7 +95,7 @@ namespace BeToService.Model
 
         public String description()
         {
-            String desc = "uid: " + basicInfo.physical_device_id + ",\n";
+            String desc = "uid: " + basicInfo.uid + ",\n";
             desc += "type: " + basicInfo.type + ",\n";
             desc += "name: " + basicInfo.name + ",\n";
             return desc;

@@ -185,12 +185,12 @@ namespace BeToService.Model
                     Dictionary<BeToDataStream, BeToDataStream> s = funDev.getMatchedStreams(funDev1);
                     foreach (var s1 in s)
                     {
-                        // Every pair is outbound on the key side and inbound on the value side. So
-                        // any direction other than unknown can never equal both, and such a filter
-                        // drops every pair.
+                        // Every pair is outbound on the key side, this machine's stream, and inbound
+                        // on the value side. The direction is that of this machine's stream, so
+                        // outbound keeps every pair and inbound none.
                         if (dataDirection != Definition.BETO_DATA_DIRECTION.unknown)
                         {
-                            if ((int)dataDirection != s1.Key.direction || (int)dataDirection != s1.Value.direction)
+                            if ((int)dataDirection != s1.Key.direction)
                             {
                                 continue;
                             }

@@ -251,7 +251,7 @@ namespace BeToService.Model
             return "";
         }
 
-        public bool compare(BeToDataStream stream)
+        public bool compare(BeToDataStream stream, bool withAvailableIp = true)
         {
             try
             {
@@ -263,7 +263,7 @@ namespace BeToService.Model
                      (isEquals(this.network_requirement, stream.network_requirement, Definition.KEY_TRANSMIT_SOLUTION) ||
                      isEquals(this.network_requirement, stream.network_requirement, Definition.KEY_TRANSMIT_SOLUTION_OLD));
 
-                return v1 && isEquals(this.network_requirement, stream.network_requirement, Definition.KEY_AVAILABLE_IP);
+                return v1 && (!withAvailableIp || isEquals(this.network_requirement, stream.network_requirement, Definition.KEY_AVAILABLE_IP));
             }
             catch (System.Exception exp)
             {
@@ -273,16 +273,16 @@ namespace BeToService.Model
 
         public bool update(BeToDataStream stream)
         {
-            if (!this.compare(stream))
+            if (!this.compare(stream, false))
             {
                 return false;
             }
             // Returns true only when the available IPs changed. The IP list and the pin are copied
-            // in either case.
+            // in either case; the list is kept as a JArray, the form it has when read.
             var v1 = !isEquals(this.network_requirement, stream.network_requirement, Definition.KEY_AVAILABLE_IP);
 
             // Throws unless the other stream's IP value is a JArray and it has a pin.
-            this.network_requirement[Definition.KEY_AVAILABLE_IP] = ((JArray)stream.network_requirement[Definition.KEY_AVAILABLE_IP]).ToObject<List<string>>();
+            this.network_requirement[Definition.KEY_AVAILABLE_IP] = ((JArray)stream.network_requirement[Definition.KEY_AVAILABLE_IP]).DeepClone();
             this.data_properties[Definition.KEY_DATA_PIN] = (string)stream.data_properties[Definition.KEY_DATA_PIN];
 
             return v1;
