@@ -42,5 +42,19 @@ namespace Tests.QuickCastUI
             Assert.Equal(("t1", 40), (progress.taskId, progress.progress));
             Assert.Equal(3145728, progress.transferLength);
         }
+
+        [Fact]
+        public void RequestCallbackHandsTheRequestOnUnanswered()
+        {
+            // the page answers it once the user has chosen; an answer here would reach the library
+            var type = typeof(FileTransferState).Assembly.GetType("QuickCastUI.Utils.FileTransferHelper");
+            object helper = RuntimeHelpers.GetUninitializedObject(type);
+            FileTransferRequestInfo request = default;
+            type.GetEvent("eventFTRequest").AddEventHandler(helper, new Action<FileTransferRequestInfo>(r => request = r));
+
+            Callback(helper, "CallbackRequest", "{\"taskId\":\"t2\",\"senderIp\":\"192.0.2.7\",\"senderDeviceName\":\"Board\"}");
+
+            Assert.Equal(("t2", "192.0.2.7", "Board"), (request.taskId, request.senderIp, request.senderDeviceName));
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace QuickCastUI.Control
         }
         private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            d.SetValue(e.Property, e.NewValue);
+            d.SetCurrentValue(e.Property, e.NewValue);
         }
         /// <summary>
         /// Each brush property defaults to null. A template that binds to an unset brush gets no

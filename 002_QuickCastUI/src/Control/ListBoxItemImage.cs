@@ -15,7 +15,7 @@ namespace QuickCastUI.Control
     {
         private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            d.SetValue(e.Property, e.NewValue);
+            d.SetCurrentValue(e.Property, e.NewValue);
         }
         public static readonly DependencyProperty NormalBorderBrushProperty =
                 DependencyProperty.Register("NormalBorderBrush", typeof(SolidColorBrush), typeof(ListBoxItemImage), new PropertyMetadata(null, OnPropertyChanged));

@@ -23,14 +23,15 @@ namespace QuickCastUI.Control
         }
         /// <summary>
         /// Shared change callback for almost every property below. It writes the new value back
-        /// onto the same property, so it adds no behaviour of its own; state-specific logic has to
-        /// live in the template triggers.
+        /// onto the same property as its current value, which leaves a binding, style or trigger
+        /// in place, so it adds no behaviour of its own; state-specific logic has to live in the
+        /// template triggers.
         /// </summary>
         private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Setting the value a property already holds does not raise a second change
             // notification, so this call does not recurse.
-            d.SetValue(e.Property, e.NewValue);
+            d.SetCurrentValue(e.Property, e.NewValue);
         }
         /// <summary>
         /// 正常时的边框颜色

@@ -257,12 +257,8 @@ namespace QuickCastUI.Models
             }
             switch (taskState.errorCode)
             {
+                // No error: what the state above has set stays.
                 case ErrorCode.NoError:
-                    TaskStateMsg = "未设置状态";
-                    TaskStateVisibility = Visibility.Visible;
-                    ProgressBarVisibility = Visibility.Collapsed;
-                    TransferRateVisibility = Visibility.Collapsed;
-                    Progress = 100;
                     break;
 
                 //错误，初始值

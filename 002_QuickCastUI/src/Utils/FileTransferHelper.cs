@@ -151,15 +151,12 @@ namespace QuickCastUI.Utils
         }
 
         /// <summary>
-        /// 传输请求回调
+        /// 传输请求回调; the request is answered through FileTransferResponse once the user has
+        /// chosen.
         /// </summary>
         public int CallbackRequest(IntPtr structInfo) {
 
-            
-            string savePath = @"C:\Users\Public\Downloads";
-            
             FileTransferRequestInfo request = ZenleZo.Tools.Utils.JsonHelper.FromJson<FileTransferRequestInfo>(Marshal.PtrToStringAnsi(structInfo));
-            FileTransferResponse(request.taskId, 0, savePath, 1);
                         
             if (eventFTRequest != null)
             {

@@ -1005,14 +1005,15 @@ namespace QuickCastUI.ViewModels
     }
 
     /// <summary>
-    /// Toggles casting. The display IP is re-checked before both start and stop.
+    /// Toggles casting. The display IP is re-checked before both start and stop; only a start
+    /// needs the display to be reachable.
     /// </summary>
     public async void CastBtnCommandExec()
     {
       if (Device == null) return;
 
       string availableIp = await IPConnectTest(Device.ip);
-      if (string.IsNullOrEmpty(availableIp)) return;
+      if (string.IsNullOrEmpty(availableIp) && !IsInScreenCast) return;
 
       if (!IsInScreenCast)
       {
@@ -1032,7 +1033,7 @@ namespace QuickCastUI.ViewModels
       if (Device == null) return;
 
       string availableIp = await IPConnectTest(Device.ip);
-      if (string.IsNullOrEmpty(availableIp)) return;
+      if (string.IsNullOrEmpty(availableIp) && !IsInRemoteCtrl) return;
 
       if (!IsInRemoteCtrl)
       {
@@ -1292,9 +1293,9 @@ namespace QuickCastUI.ViewModels
 
             if (curNetStat != null)
             {
-              // When a monitor already exists and the status reports neither a Wi-Fi interface nor
-              // a hotspot, the current adapter is kept.
-              if (ni != null && curNetStat.Item4 == null && curNetStat.Item5 == null)//设置空网络，不处理
+              // When the status reports neither a Wi-Fi interface nor a hotspot, the current
+              // adapter, if any, is kept.
+              if (curNetStat.Item4 == null && curNetStat.Item5 == null)//设置空网络，不处理
               {
 
               }
@@ -1373,7 +1374,7 @@ namespace QuickCastUI.ViewModels
               // The wrap keeps the write index inside the 15-slot buffer.
               pingCount %= averageRoundTripTime.Length;
 
-              Ping pingSender = new Ping();
+              using Ping pingSender = new Ping();
               PingOptions options = new PingOptions();
               options.DontFragment = true;
 

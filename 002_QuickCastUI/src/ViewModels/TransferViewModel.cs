@@ -130,7 +130,7 @@ namespace QuickCastUI.ViewModels
 
             mEeventAggregator.GetEvent<SendFile>().Subscribe(SendFileEventExec);
             mEeventAggregator.GetEvent<StopSendFile>().Subscribe(StopSendFileEventExec);
-            // Started at once, so incoming files are accepted before anything is sent.
+            // Started at once, so incoming files can be received before anything is sent.
             isFileTransferInit = FileTransferHelper.Instance.Init(deviceId, deviceName) == 0;
         }
 
@@ -391,6 +391,18 @@ namespace QuickCastUI.ViewModels
         /// <param name="info">连接请求信息对象</param>
         private void FileTransfer_EventFTRequest(FileTransferRequestInfo info)
         {
+            // The user is asked first. Accepted files go to this user's Downloads folder, and a
+            // file of the same name already there is kept.
+            viewDispatcher.BeginInvoke(new Action(() =>
+            {
+                string message = $"是否接收{info.senderDeviceName}({info.senderIp})发送的文件？";
+                mDialogService?.ShowDialog("DialogYesOrNoDialog", new DialogParameters($"message={Uri.EscapeDataString(message)}"), (IDialogResult r) =>
+                {
+                    string savePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads");
+                    ResponseType type = r.Result == ButtonResult.Yes ? ResponseType.confirming : ResponseType.reject;
+                    FileTransferHelper.Instance.FileTransferResponse(info.taskId, (int)type, savePath, (int)CoverStrategy.Skip);
+                });
+            }));
         }
 
         /// <summary>传输进度事件</summary>
@@ -515,7 +527,7 @@ namespace QuickCastUI.ViewModels
                 // The library writes a NUL-terminated ASCII task id into this buffer, starting at
                 // its first byte. Splitting on "\0" keeps the text before the first terminator.
                 byte[] bytes_taskid = new byte[514];
-                ret = FileTransferHelper.Instance.RequestFileTransfer(ip, transferType, fileNames, ref bytes_taskid[0]);
+                ret = FileTransferHelper.Instance.RequestFileTransfer(availableIp, transferType, fileNames, ref bytes_taskid[0]);
                 // A return of 1 is shown to the user as a "not on the same Wi-Fi network" message.
                 if (ret == 1)
                 {
@@ -540,8 +552,8 @@ namespace QuickCastUI.ViewModels
 
         #region 文件传输列表
         /// <summary>
-        /// The lock covers only the queuing of the work. The add itself runs later on the UI
-        /// thread, which also opens the transfer window so a new task is always visible.
+        /// The add runs later on the UI thread, under the same lock as Get, and also opens the
+        /// transfer window so a new task is always visible.
         /// </summary>
         public void Add(TaskModel item)
         {
@@ -549,7 +561,7 @@ namespace QuickCastUI.ViewModels
             {
                 viewDispatcher.BeginInvoke(new Action(() =>
                 {
-                    TaskModelList.Add(item);
+                    lock (TaskModelList) TaskModelList.Add(item);
                     ShowTransferWindow();
                 }));
             }
@@ -572,7 +584,7 @@ namespace QuickCastUI.ViewModels
             {
                 viewDispatcher.BeginInvoke(new Action(() =>
                 {
-                    TaskModelList.Remove(item);
+                    lock (TaskModelList) TaskModelList.Remove(item);
                 }));
             }
         }
