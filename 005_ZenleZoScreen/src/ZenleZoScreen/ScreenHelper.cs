@@ -209,6 +209,9 @@ namespace ZenleZoScreen
             // Runs on a native thread, so the struct is copied here and all handling is posted to
             // the UI dispatcher.
             ScrSdkWrapper.StMsgNotify msg = System.Runtime.InteropServices.Marshal.PtrToStructure<ScrSdkWrapper.StMsgNotify>(msgData);
+            // For the fps message msgData is an ANSI JSON string rather than the StMsgNotify
+            // struct; it is read here, while the library's buffer is still valid.
+            string jsonData = msgID == (int)ScrSdkWrapper.ScreenMsgType.SCREEN_TASK_FPS ? System.Runtime.InteropServices.Marshal.PtrToStringAnsi(msgData) : null;
             LogHelper.Debug($"收到SDK回调: {(ScrSdkWrapper.ScreenMsgType)msgID},msg.taskId={msg.taskId},msg.taskState={msg.taskState}, msg.hWnd={msg.hWnd} Thread={Thread.CurrentThread.ManagedThreadId}");
             System.Windows.Application.Current?.Dispatcher.BeginInvoke(
                 new Action(
@@ -289,9 +292,6 @@ namespace ZenleZoScreen
                                     }
                                     break;
                                 case (int)ScrSdkWrapper.ScreenMsgType.SCREEN_TASK_FPS:
-                                    // For this message msgData is read as an ANSI JSON string
-                                    // rather than as the StMsgNotify struct.
-                                    var jsonData = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(msgData);
                                     Trace.WriteLine($"jsonData {jsonData}");
                                     TaskSRDeviceListEvent?.Invoke(this, jsonData);
                                     if (task != null) allTask2Action[task.taskId].fps = 0;
@@ -403,9 +403,8 @@ namespace ZenleZoScreen
             try
             {
                 LogHelper.Debug("BeTo: stop ALL task-------");
-                Dictionary<string, TaskInfo>.ValueCollection actionIds = allTask2Action.Values;
-                // StopTask removes entries from this same collection, so the enumeration throws
-                // after the first task and the catch hides it; Clear below drops the rest.
+                // A copy, since StopTask removes each task from allTask2Action.
+                List<TaskInfo> actionIds = allTask2Action.Values.ToList();
                 foreach (var actionId in actionIds)
                 {
                     StopTask(actionId, uninit);
@@ -427,8 +426,8 @@ namespace ZenleZoScreen
             {
                 if (task == null) return;
                 LogHelper.Debug($"开始任务:{task.taskId}:{task.actionId}");
-                // Zero means success; on any other code the task stays initialised but is not
-                // marked as running.
+                // Zero means success; on any other code the task is released, so a later start
+                // for the same device is not taken for a duplicate.
                 long ret = ScrSdkWrapper.Start(ScrSdkInstance, task.actionId);
                 if (ret == 0)
                 {
@@ -441,6 +440,7 @@ namespace ZenleZoScreen
                     TaskStarted?.Invoke(this, new TaskChanged(task.taskType, task.remoteDeviceId, task.remoteDeviceName, task.taskId, task.actionId, TaskState.Start));
                     CheckTaskNumToChangeFps();
                 }
+                else UninitTask(task);
             }
             catch (Exception)
             {

@@ -86,11 +86,11 @@ namespace ZenleZoScreen.Control
  
         /// <summary>
         /// All properties share this handler. It writes the new value back into the property that
-        /// just changed.
+        /// just changed, as its current value, so a binding, style or trigger stays in place.
         /// </summary>
         private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            d.SetValue(e.Property, e.NewValue);
+            d.SetCurrentValue(e.Property, e.NewValue);
         }
 
         #region 属性

@@ -100,9 +100,9 @@ namespace ZenleZoScreen.Utils
             var interopHelper = new WindowInteropHelper(win);
             var hwnd = interopHelper.Handle;
             var processId = GetProcessId(hwnd);
-            // Dictionary.Add throws if a second window from the same process is registered.
-            // Windows of one process share a process id.
-            this.selfWinProcess.Add(processId, hwnd);
+            // Windows of one process share a process id, so a later window of the same process
+            // takes the entry's place.
+            this.selfWinProcess[processId] = hwnd;
         }
 
         /// <summary>
@@ -433,7 +433,8 @@ namespace ZenleZoScreen.Utils
         public bool MoveWindowTo(int procId, IntPtr procHwnd, string disPlayName)
         {
             // GetProcessById throws for an unknown or exited process rather than returning null.
-            var process = System.Diagnostics.Process.GetProcessById(procId);
+            System.Diagnostics.Process process = null;
+            try { process = System.Diagnostics.Process.GetProcessById(procId); } catch (ArgumentException) { }
             if (process == null) return false;
             // An unknown display name falls back to the primary screen.
             var screen = this.GetDisPlayName(disPlayName);
